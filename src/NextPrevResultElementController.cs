@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class NextPrevResultElementController : MonoBehaviour
+{	
+		/// <summary>
+		/// Raised on touch release; no subscriber means the release is ignored.
+		/// </summary>
+		public event PageChangedHandler OnPageChange;
+
+		void OnTouchRelease ()
+		{
+				if (OnPageChange != null) {
+						OnPageChange ();
+				}
+		}
+
+	
+		void Start ()
+		{
+		}
+
+		void Update ()
+		{
+		}
+}
