@@ -3,6 +3,8 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using ru.cyvomex.tanks.datahelpers;
 
+public delegate void BlockerClickHandler();
+
 /// <summary>
 /// Tutorial overlay whose children act as click targets.
 /// </summary>

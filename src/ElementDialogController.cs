@@ -1,5 +1,6 @@
 using ru.cyvomex.tanks;
 using ru.cyvomex.tanks.audio;
+using ru.cyvomex.tanks.utils;
 using SmartLocalization;
 using UnityEngine.UI;
 using UnityEngine;

@@ -5,6 +5,8 @@ using DG.Tweening;
 using ru.cyvomex.tanks.utils;
 using ru.cyvomex.tanks;
 
+public delegate void OpenElementDialogHandler(ElementDialogController dialog);
+
 public class GameScreenController : MonoBehaviour,IScreenController {
 	[HideInInspector]
 	public GameHolderController GameHolder;

@@ -7,6 +7,15 @@ using GA.API;
 using UnityEngine.Cloud.Analytics;
 using System.Collections.Generic;
 
+public delegate void OnEventOpenElement(ru.cyvomex.tanks.Element element);
+public delegate void OnEventPurchase();
+public delegate void OnEventTutorialCompleted();
+public delegate void OnEventShare();
+public delegate void OnEventUseTip();
+public delegate void OnEventGameInitialized();
+public delegate void OnEventAchievementUnlocked();
+public delegate void OnEventViewElement();
+
 public class MATHelpers : MonoBehaviour {	
 	
 	public static event OnEventOpenElement handleEventOpenElement = (ru.cyvomex.tanks.Element element) => {};
@@ -25,7 +34,7 @@ public class MATHelpers : MonoBehaviour {
 	}
 	
 	public static void Purchase(ShopItemModel shopItemModel, string receiptItem){				
-		UnityAnalytics.Transaction(shopItemModel.ItemId, Decimal.Parse(shopItemModel.Cost, System.Globalization.CultureInfo.InvariantCulture), "USD", null, null);
+		UnityAnalytics.Transaction(shopItemModel.ItemId, System.Decimal.Parse(shopItemModel.Cost, System.Globalization.CultureInfo.InvariantCulture), "USD", null, null);
 
         Design.NewEvent("SHOP:BUY:" + shopItemModel.ItemId);
         Business.NewEvent(shopItemModel.ItemId, "USD", Mathf.RoundToInt(float.Parse(shopItemModel.Cost, System.Globalization.CultureInfo.InvariantCulture)*100f));

@@ -1,8 +1,9 @@
 using UnityEngine;
-using ru.cyvomex.tanks.controller.model;
 using ru.cyvomex.tanks;
 using UnityEngine.UI;
 using ru.cyvomex.tanks.controller.screen;
+
+public delegate void ClickNationHandler(NationButton button);
 
 /// <summary>
 /// One carousel entry showing a nation's picture, name and element counts.

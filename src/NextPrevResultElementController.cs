@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public delegate void PageChangedHandler ();
+
 public class NextPrevResultElementController : MonoBehaviour
 {	
 		/// <summary>

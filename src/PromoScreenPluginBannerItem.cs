@@ -31,7 +31,7 @@ public class PromoScreenPluginBannerItem : MonoBehaviour {
             
 			// Bundle banners get their sprite immediately; others get it through the callback,
 			// possibly after this method returns.
-			if(m_model.GetSource()==PromoStoreSource.BUNDLE){
+			if(m_model.GetSource()==PromoStoreSource.File){
 				//load background sync
 				bitmap.sprite = textureStore.GetSyncSpriteByModel(m_model, BannerPromoTextures.Medium);
 			}else{

@@ -5,10 +5,7 @@ using ru.cyvomex.tanks.utils;
 using System;
 using ru.cyvomex.tanks.audio;
 
-public delegate void SelectElementHandler (ElementController selectedElement);
 public delegate void ChangeStateHandler (RegionState newState);
-public delegate void EndDraggingHandler (ElementController dragged, ElementController dropTarget);
-public delegate void StartDraggingHandler (ElementController dragged);
 public delegate void ElementInfoHandler (Element element);
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
 using UnityEngine;
 using System.Collections;
 using ru.cyvomex.tanks;
@@ -14,6 +13,8 @@ using GooglePlayGames;
 using GA;
 using Unibill;
 using UnityEngine.Cloud.Analytics;
+
+public delegate void ScreenChangedHandler (IScreenController screen);
 
 /// <summary>
 /// Persistent singleton that owns the active screen, routes input each frame and sets up SDKs once

@@ -291,7 +291,7 @@ public class Server : MonoBehaviour {
 			form.AddField ("receipt", receipt);
 			form.AddField ("time", getCurrentTimestamp());
 		} else if (Application.platform == RuntimePlatform.Android) {
-			if (Unibiller.BillingPlatform == Unibill.Impl.BillingPlatform.AmazonAppStore) {
+			if (Unibiller.BillingPlatform == Unibill.Impl.BillingPlatform.AmazonAppstore) {
 				Debug.Log("[Server] Amazon purchase, receipt: " + receipt);
 				method = "/amazon_validate";
 				form.AddField ("receipt", receipt);

@@ -2,7 +2,7 @@ using UnityEngine.Cloud.Analytics;
 
 public class ShopInventoryWrapper {
 
-    public static void TakeItem(string productId, int count) {
+    public static void TakeItem(string productId, int count = 1) {
         int balance = UnityEngine.PlayerPrefs.GetInt(productId, 0);
         if (balance >= count) {
             UnityEngine.PlayerPrefs.SetInt(productId, balance - count);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ru.cyvomex.tanks.controller.screen.controller;
 using ru.cyvomex.tanks.datahelpers;
 using ru.cyvomex.tanks;
 using ru.cyvomex.tanks.audio;

@@ -89,7 +89,7 @@ public class SliderElements : MonoBehaviour
     {
         // Pages count from 1 and items from 0, so page 1 maps to item 0.
         var index = (int) scrollRectSnap.GetCurrentPage()-1;
-        return m_items.IndexOrDefault(index);
+        return Common.IndexOrDefault(m_items, index);
     }
 
   

@@ -2,6 +2,9 @@ using System;
 using UnityEngine.Cloud.Analytics;
 using ru.cyvomex.tanks.audio;
 
+public delegate void GoodBalanceChangedHandler(ShopItemModel item);
+public delegate void ItemPurchasedHandler(ShopItemModel item, string receipt);
+
 public class StoreEventsWrapper {
 
 	public static event GoodBalanceChangedHandler OnGoodBalanceChanged;

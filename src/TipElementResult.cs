@@ -1,16 +1,13 @@
 using System;
-using ru.cyvomex.tanks.analytics;
 using ru.cyvomex.tanks.audio;
 using ru.cyvomex.tanks.datahelpers;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Avatar = ru.cyvomex.tanks.Avatar;
 using Element = ru.cyvomex.tanks.Element;
 using GameData = ru.cyvomex.tanks.datahelpers.GameData;
 using Nation = ru.cyvomex.tanks.Nation;
 using Random = System.Random;
-using Region = ru.cyvomex.tanks.Region;
 using SmartLocalization;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ru.cyvomex.tanks.analytics;
 using ru.cyvomex.tanks.audio;
 using ru.cyvomex.tanks.datahelpers;
 using Element = ru.cyvomex.tanks.Element;
@@ -9,6 +8,8 @@ using Random = System.Random;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
+
+public delegate void TipCombinationHandler();
 
 /// <summary>
 /// Hint menu: spends hint items, refreshes their counters and offers hint packs for purchase.

@@ -97,7 +97,7 @@ public class TutorialController : MonoBehaviour {
 	/// The start reaction counts as done once the USSR nation has more than 4 rich elements.
 	/// </summary>
 	bool startReactionIsCompleted() {
-		return GameData.Instance.USSR.GetElementsCount(rich: true) > 4; 
+		return GameData.Instance.USSR.GetElementsCount(onlyOpened: true) > 4; 
 	}
 
 	private void showElementDetailsDialog() {

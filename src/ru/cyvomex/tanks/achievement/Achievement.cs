@@ -5,6 +5,8 @@ using UnityEngine;
 
 namespace ru.cyvomex.tanks.achievement
 {
+    public delegate bool checkCompleteAchievement(ElementCombination combination);
+
     /// <summary>
     /// One achievement: a numeric id, which also names its image resource, and a predicate that
     /// decides after each new combination whether the achievement is now earned.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using ru.cyvomex.tanks.datahelpers;
 using UnityEngine.UI;
-using ru.cyvomex.tanks.controller.screen.controller;
 using System;
 using ru.cyvomex.tanks;
 using ru.cyvomex.tanks.audio;

@@ -4,7 +4,6 @@ using ru.cyvomex.tanks.datahelpers;
 using System;
 using System.Collections.Generic;
 using ru.cyvomex.tanks;
-using ru.cyvomex.tanks.controller.model;
 using ru.cyvomex.tanks.audio;
 
 

@@ -1,0 +1,6 @@
+public enum BannerPromoTextures
+{
+    Small,
+    Medium,
+    High
+}

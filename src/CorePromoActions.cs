@@ -1,0 +1,8 @@
+public enum CorePromoActions
+{
+    Start,
+    Stop,
+    Hide,
+    Trigger,
+    Show
+}

@@ -1,0 +1,8 @@
+public enum DialogType
+{
+    RightTopArrow,
+    CenterBottom,
+    CenterBottomToRight,
+    FooterLeft,
+    LeftTopArrow
+}

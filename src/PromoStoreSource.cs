@@ -1,0 +1,5 @@
+public enum PromoStoreSource
+{
+    Internet,
+    File
+}

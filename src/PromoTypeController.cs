@@ -1,0 +1,5 @@
+public enum PromoTypeController
+{
+    Small,
+    Big
+}

@@ -1,0 +1,6 @@
+public enum RegionState
+{
+    Hidden,
+    GroupVisible,
+    ElementsVisible
+}

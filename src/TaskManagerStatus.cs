@@ -1,0 +1,6 @@
+public enum TaskManagerStatus
+{
+    Idle,
+    Work,
+    Pause
+}

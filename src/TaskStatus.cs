@@ -1,0 +1,7 @@
+public enum TaskStatus
+{
+    Wait,
+    Proccess,
+    Success,
+    Fail
+}

@@ -1,0 +1,5 @@
+public enum TypeDialogCreate
+{
+    Result,
+    Tip
+}

@@ -1,0 +1,9 @@
+namespace ru.cyvomex.tanks
+{
+    public enum NationAccess
+    {
+        Opened,
+        NotPurchased,
+        Closed
+    }
+}

@@ -1,0 +1,8 @@
+namespace ru.cyvomex.tanks.controller.screen
+{
+	public enum GlossaryScreenMode
+	{
+		GLOSSARY,
+		HISTORY
+	}
+}

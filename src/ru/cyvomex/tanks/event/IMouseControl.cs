@@ -1,0 +1,7 @@
+namespace ru.cyvomex.tanks.@event
+{
+	public interface IMouseControl
+	{
+		void MouseHandler ();
+	}
+}
