@@ -42,8 +42,9 @@ public static class Player
 
 		GameObject holder = new GameObject ("GameHolder");
 		Sprite (Child (holder, "Line Center", Vector3.zero)).AddComponent<LineCenterController> ();
-		Sprite (Child (holder, "Back Arrow Left", new Vector3 (-75, 0, 0))).AddComponent<GroupBackArrowController> ();
-		Sprite (Child (holder, "Back Arrow Right", new Vector3 (75, 0, 0))).AddComponent<GroupBackArrowController> ();
+		// The back arrows lie over the place an opened group moves to (GroupElementController).
+		Sprite (Child (holder, "Back Arrow Left", new Vector3 (-62.6f, 5, -1))).AddComponent<GroupBackArrowController> ();
+		Sprite (Child (holder, "Back Arrow Right", new Vector3 (62.6f, 5, -1))).AddComponent<GroupBackArrowController> ();
 		holder.AddComponent<GameHolderController> ();
 
 		GameObject wayPoints = new GameObject ("WayPoints");
@@ -71,9 +72,12 @@ public static class Player
 		return go;
 	}
 
+	// A sprite that starts hidden, as the scene had it.
 	private static GameObject Sprite (GameObject go)
 	{
-		go.AddComponent<SpriteRenderer> ().sprite = Resources.Load<Sprite> ("Images/" + go.name);
+		SpriteRenderer r = go.AddComponent<SpriteRenderer> ();
+		r.sprite = Resources.Load<Sprite> ("Images/" + go.name);
+		r.enabled = false;
 		return go;
 	}
 }

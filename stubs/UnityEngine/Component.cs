@@ -85,6 +85,7 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool awoken;
 		[NonSerialized] internal bool started;
+		[NonSerialized] internal bool onEnabled;
 		internal bool m_Enabled = true;
 
 		public bool enabled {

@@ -162,11 +162,20 @@ namespace UnityEngine
 				b.awoken = true;
 				Call (b, "Awake");
 			}
-			if (b.m_Enabled && !b.m_Destroyed && b.gameObject.activeInHierarchy) {
+			if (b.m_Enabled && !b.m_Destroyed && b.gameObject.activeInHierarchy && !b.onEnabled) {
+				b.onEnabled = true;
 				Call (b, "OnEnable");
 				if (!b.started && !pendingStart.Contains (b)) {
 					pendingStart.Add (b);
 				}
+			}
+		}
+
+		private static void Disable (MonoBehaviour b)
+		{
+			if (b.onEnabled) {
+				b.onEnabled = false;
+				Call (b, "OnDisable");
 			}
 		}
 
@@ -179,7 +188,7 @@ namespace UnityEngine
 			if (b.m_Enabled) {
 				Activate (mb);
 			} else {
-				Call (mb, "OnDisable");
+				Disable (mb);
 			}
 		}
 
@@ -202,9 +211,7 @@ namespace UnityEngine
 				if (!wasActive) {
 					Activate (b);
 				} else {
-					if (b.m_Enabled && b.awoken) {
-						Call (b, "OnDisable");
-					}
+					Disable (b);
 					StopCoroutines (b, x => true);
 				}
 			}
@@ -278,12 +285,11 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			Component comp = obj as Component;
 			if (go != null) {
-				bool active = go.activeInHierarchy;
 				List<GameObject> tree = new List<GameObject> ();
 				Collect (go, tree);
 				foreach (GameObject g in tree) {
 					foreach (Component c in g.components.ToArray ()) {
-						DestroyComponent (c, active && g.activeInHierarchy);
+						DestroyComponent (c);
 					}
 				}
 				Transform p = go.transform.m_Parent;
@@ -299,20 +305,18 @@ namespace UnityEngine
 					Debug.LogError ("Can't destroy Transform component");
 					return;
 				}
-				DestroyComponent (comp, comp.gameObject.activeInHierarchy);
+				DestroyComponent (comp);
 				comp.gameObject.components.Remove (comp);
 			} else {
 				obj.m_Destroyed = true;
 			}
 		}
 
-		private static void DestroyComponent (Component c, bool active)
+		private static void DestroyComponent (Component c)
 		{
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b != null && !b.m_Destroyed) {
-				if (active && b.m_Enabled && b.awoken) {
-					Call (b, "OnDisable");
-				}
+				Disable (b);
 				if (b.awoken) {
 					Call (b, "OnDestroy");
 				}

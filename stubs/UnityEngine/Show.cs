@@ -44,11 +44,11 @@ namespace UnityEngine
 				parts.Add (((Button)c).interactable ? "[button]" : "[button disabled]");
 			} else if (c is Toggle) {
 				parts.Add (((Toggle)c).isOn ? "[toggle on]" : "[toggle off]");
-			} else if (c is Animator && ((Animator)c).parameters.Count > 0) {
+			} else if (c is Animator && ((Animator)c).Describe ().Length > 0) {
 				parts.Add ("anim{" + ((Animator)c).Describe () + "}");
 			} else if (c is AudioSource && ((AudioSource)c).isPlaying) {
 				parts.Add ("playing " + ((AudioSource)c).clip.name);
-			} else if (c is Collider2D && ((Collider2D)c).enabled && cam != null) {
+			} else if (c is Collider2D && ((Collider2D)c).enabled && cam != null && c.transform.lossyScale.x != 0) {
 				Vector3 p = cam.WorldToScreenPoint (((Collider2D)c).Center);
 				parts.Add (string.Format (CultureInfo.InvariantCulture, "tap {0:F0} {1:F0}", p.x, p.y));
 			}
