@@ -412,7 +412,8 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines.ToArray ()) {
 				if (c.owner == owner && match (c)) {
-					c.done = true;
+					// A stopped coroutine never finishes: one that waits on it waits on.
+					c.stopped = true;
 					coroutines.Remove (c);
 				}
 			}
@@ -421,7 +422,7 @@ namespace UnityEngine
 		private static void RunCoroutines (bool endOfFrame)
 		{
 			foreach (Coroutine c in coroutines.ToArray ()) {
-				if (c.done || c.waitEndOfFrame != endOfFrame) {
+				if (c.stopped || c.done || c.waitEndOfFrame != endOfFrame) {
 					continue;
 				}
 				if (c.waitCoroutine != null && !c.waitCoroutine.done) {
@@ -444,7 +445,10 @@ namespace UnityEngine
 			c.waitEndOfFrame = false;
 			c.startedFrame = Time.frameCount;
 			for (int guard = 0; guard < 10000; guard++) {
-				if (c.stack.Count == 0 || c.done) {
+				if (c.stopped) {
+					return;
+				}
+				if (c.stack.Count == 0) {
 					Finish (c);
 					return;
 				}
@@ -457,7 +461,7 @@ namespace UnityEngine
 					Finish (c);
 					return;
 				}
-				if (c.done) {
+				if (c.stopped) {
 					return;
 				}
 				if (!more) {
@@ -592,6 +596,7 @@ namespace UnityEngine
 		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator> ();
 		internal bool done;
+		internal bool stopped;
 		internal float waitUntil;
 		internal bool waitEndOfFrame;
 		internal Coroutine waitCoroutine;

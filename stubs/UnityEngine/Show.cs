@@ -33,7 +33,7 @@ namespace UnityEngine
 		private static void Describe (Component c, Camera cam, List<string> parts)
 		{
 			if (c is Text) {
-				parts.Add ("\"" + ((Text)c).text.Replace ("\n", "\\n") + "\"");
+				parts.Add ("\"" + (((Text)c).text ?? "").Replace ("\n", "\\n") + "\"");
 			} else if (c is TextMesh) {
 				parts.Add ("\"" + ((TextMesh)c).text.Replace ("\n", "\\n") + "\"");
 			} else if (c is Image && ((Image)c).enabled && ((Image)c).sprite != null) {

@@ -82,8 +82,8 @@ namespace ru.cyvomex.tanks.controller.screen
 		}
 
 		public IEnumerator initializeGame(System.Action callback) {
-			// Started by name so that HandleFailed can stop it with
-			// StopCoroutine("PreloadResources").
+			// HandleFailed stops this preload with all its bundle loads, so a retry from the
+			// dialog starts it afresh.
 			yield return StartCoroutine("PreloadResources");
 			 
 			SceneController.Instance.GameInitialized = true;
@@ -238,7 +238,7 @@ namespace ru.cyvomex.tanks.controller.screen
         {
 			// After a failure the remaining bundle loads stop, and the retry dialog calls Show
 			// again to restart the whole preload.
-			StopCoroutine("PreloadResources");
+			StopAllCoroutines();
 			ConnectionFailedCtrl.Create(delegate(bool result) {
 				Show();
 			});
