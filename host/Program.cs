@@ -19,7 +19,7 @@ public static class Program
 			}
 		}
 		if (!any) {
-			Engine.Run (3);
+			Wait (3);
 		}
 		Engine.Quit ();
 		return 0;
@@ -31,7 +31,7 @@ public static class Program
 		string[] c = line.Trim ().Split (' ');
 		switch (c [0]) {
 		case "wait":
-			Engine.Run (float.Parse (c [1], System.Globalization.CultureInfo.InvariantCulture));
+			Wait (float.Parse (c [1], System.Globalization.CultureInfo.InvariantCulture));
 			break;
 		case "tap":
 			Input.PointerDown (Point (c, 1));
@@ -70,6 +70,20 @@ public static class Program
 	private static Vector2 Point (string[] c, int at)
 	{
 		return new Vector2 (float.Parse (c [at], System.Globalization.CultureInfo.InvariantCulture), float.Parse (c [at + 1], System.Globalization.CultureInfo.InvariantCulture));
+	}
+
+	// Frames at the pace of real time, as on a device: the game also reads the wall clock (double
+	// taps, tap debouncing).
+	private static void Wait (float seconds)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew ();
+		for (int frame = 1; frame * Engine.FrameTime <= seconds + 0.001f && !Engine.HasQuit; frame++) {
+			Engine.Step (Engine.FrameTime);
+			int ahead = (int)(frame * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
+			if (ahead > 0) {
+				System.Threading.Thread.Sleep (ahead);
+			}
+		}
 	}
 
 	// Runs frames until the queued input is consumed, and one more.

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using ru.cyvomex.tanks.achievement;
+using ru.cyvomex.tanks.controller.screen;
 using ru.cyvomex.tanks.datahelpers;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,7 @@ public abstract class GameTest : IDisposable
 		foreach (string e in new string[] { "OnGoodBalanceChanged", "OnItemPurchased" }) {
 			typeof(StoreEventsWrapper).GetField (e, BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
 		}
+		GameHolderController.AnimationInProgress = false;
 		Player.Boot ();
 	}
 
@@ -53,5 +55,68 @@ public abstract class GameTest : IDisposable
 	protected static string Screen ()
 	{
 		return Engine.Show ();
+	}
+
+	// From the start screen to the game screen of a nation, as a player goes there.
+	protected static GameHolderController EnterNation (int nation)
+	{
+		Wait (3);
+		if (GameObject.Find ("Canvas/Plugin(Clone)") != null) {
+			Do ("click Canvas/Plugin(Clone)/Play");
+			Wait (1);
+		}
+		Do ("click Canvas/MainScreen(Clone)/Menu/Play");
+		Wait (1);
+		Do ("click Canvas/NationsScreen(Clone)/Panel/Panel/Content/Nation " + nation);
+		Do ("click Canvas/NationsScreen(Clone)/Panel/Panel/Content/Nation " + nation);
+		Wait (2);
+		return ((GameScreenController)SceneController.Instance.ActiveScreenController).GameHolder;
+	}
+
+	protected static string At (Component c)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint (c.transform.position);
+		return string.Format (System.Globalization.CultureInfo.InvariantCulture, "{0:F0} {1:F0}", p.x, p.y);
+	}
+
+	protected static void Tap (Component c)
+	{
+		Do ("tap " + At (c));
+	}
+
+	// The game measures some taps on the wall clock: taps on a group, or on the same element, less
+	// than 500 ms apart count as one (or as a double tap).
+	protected static void RealPause ()
+	{
+		System.Threading.Thread.Sleep (600);
+	}
+
+	protected static GroupElementController Group (RegionController region, int id)
+	{
+		return region.GroupsContainer.Groups.Find (g => g.GroupElements.Id == id);
+	}
+
+	protected static ElementController Tile (RegionController region, int id)
+	{
+		return region.ElementsContainerController.Elements.Find (e => e.Element != null && e.Element.Id == id);
+	}
+
+	// Opens a group on each side and waits for its tiles.
+	protected static void OpenGroups (GameHolderController holder, int left, int right)
+	{
+		RealPause ();
+		Tap (Group (holder.LeftRegion, left));
+		Wait (1.5f);
+		Tap (Group (holder.RightRegion, right));
+		Wait (1.5f);
+	}
+
+	// Elements opened in an earlier game, saved as the game saves them.
+	protected static void Opened (params int[] ids)
+	{
+		foreach (int id in ids) {
+			GameData.Instance.findElements (id).makeOpened ();
+		}
+		GameData.Instance.SaveStatusElements ();
 	}
 }

@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using ru.cyvomex.tanks;
+using ru.cyvomex.tanks.achievement;
+using ru.cyvomex.tanks.datahelpers;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : GameTest
+{
+	private const string Result = "Canvas/DialogCreateNewElementHD(Clone)";
+
+	[Fact]
+	public void TappingAGroupShowsItsTilesAndTappingAgainClosesIt ()
+	{
+		GameHolderController holder = EnterNation (507);
+		RegionController left = holder.LeftRegion;
+		Tap (Group (left, 617));
+		Wait (1.5f);
+		Assert.Equal (new[] { "Fire", "Worker", "" }, left.ElementsContainerController.Elements.ConvertAll (e => e.transform.Find ("Back/Canvas/Text").GetComponent<UnityEngine.UI.Text> ().text).ToArray ());
+		Assert.Equal (0, Group (left, 603).transform.localScale.x);
+		RealPause ();
+		Tap (Group (left, 617));
+		Wait (1.5f);
+		Assert.Empty (left.ElementsContainerController.Elements);
+		Assert.Null (GameData.Instance.ActiveGame.SelectedLeftGroup);
+		Assert.True (Group (left, 603).transform.localScale.x > 0);
+	}
+
+	[Fact]
+	public void TappingOneElementInEachPanelCombinesThem ()
+	{
+		GameHolderController holder = EnterNation (507);
+		OpenGroups (holder, 617, 603);
+		Tap (Tile (holder.LeftRegion, 618));
+		Tap (Tile (holder.RightRegion, 604));
+		Wait (3);
+		Assert.Contains (Result + "/Briefing  \"New element created\"", Screen ());
+		Assert.Contains (Result + "/Group/ScrollView/Content/ElementFullInfo(Clone)/PanelElements/InfoDetail/Panel/Texts/Title/Text  \"Iron\"", Screen ());
+		Assert.Contains ("{\"id\":557", PlayerPrefs.GetString ("openedElements", "").Replace (" ", ""));
+		Assert.Matches ("^[0-9]+:604:618$", PlayerPrefs.GetString ("history", ""));
+		Do ("click " + Result + "/Buttons/Ok");
+		Wait (1.5f);
+		Assert.Equal (3, holder.LeftRegion.GroupsContainer.Groups.Count);
+		Assert.Contains ("Headline/Elements  \"5/52\"", Screen ());
+		GroupElementController metals = Group (holder.LeftRegion, 556);
+		Assert.Equal ("1", metals.transform.Find ("New Elements/Num").GetComponent<TextMesh> ().text);
+		RealPause ();
+		Tap (metals);
+		Wait (1.5f);
+		Assert.False (GameData.Instance.findElements (557).IsNewElement);
+		Assert.False (metals.NewElements.GetComponent<SpriteRenderer> ().enabled);
+	}
+
+	[Fact]
+	public void AWrongPairPlaysTheWrongAnimationAndSound ()
+	{
+		GameHolderController holder = EnterNation (507);
+		OpenGroups (holder, 617, 617);
+		Tap (Tile (holder.LeftRegion, 618));
+		Tap (Tile (holder.RightRegion, 619));
+		string screen = Screen ();
+		Assert.Matches ("AudioFxSound  playing Tank_Masters_9_[123]", screen);
+		Assert.Matches ("ElementObject\\(Clone\\)  anim\\{Selected=False playing Wrong\\}", screen);
+		Assert.Null (GameObject.Find (Result));
+		Assert.Null (GameData.Instance.ActiveGame.SelectedLeftElement);
+	}
+
+	[Fact]
+	public void DraggingATileOntoAnotherCombinesAndADropOnNothingReturnsIt ()
+	{
+		Wait (1);
+		GameData.Instance.SetTutorialCompleted ();
+		Start ();
+		GameHolderController holder = EnterNation (507);
+		OpenGroups (holder, 617, 603);
+		ElementController fire = Tile (holder.LeftRegion, 618);
+		Vector3 start = fire.transform.position;
+		Do ("drag " + At (fire) + " 640 100");
+		Wait (1);
+		Assert.Equal (start, fire.transform.position);
+		Do ("drag " + At (fire) + " " + At (Tile (holder.RightRegion, 605)));
+		Wait (3);
+		Assert.True (GameData.Instance.findElements (620).IsOpen ());
+		Assert.Contains (Result + "/Briefing", Screen ());
+	}
+
+	[Fact]
+	public void ResultDialogSlidesThroughSeveralElementsAndShares ()
+	{
+		Wait (1);
+		Opened (557, 620, 558, 658);
+		GameHolderController holder = EnterNation (507);
+		OpenGroups (holder, 556, 656);
+		Tap (Tile (holder.LeftRegion, 558));
+		Tap (Tile (holder.RightRegion, 658));
+		Wait (3);
+		string screen = Screen ();
+		Assert.Contains (Result + "/Briefing  \"New elements created\"", screen);
+		Assert.Contains ("Texts/Title/Text  \"Track\"", screen);
+		Assert.Contains ("Texts/Title/Text  \"Armour plate\"", screen);
+		Assert.Contains (Result + "/Group/ScrollView/ArrowRight", screen);
+		Do ("click " + Result + "/Group/ScrollView/ArrowLeft");
+		Do ("click " + Result + "/Group/ScrollView/ArrowRight");
+		Do ("click " + Result + "/Buttons/Share");
+		Assert.NotNull (GameObject.Find ("Canvas/Share Dialog(Clone)"));
+		Do ("click Canvas/Share Dialog(Clone)/Panel/Close");
+		Do ("click " + Result + "/Buttons/Ok");
+		Wait (1.5f);
+		Assert.Null (GameObject.Find ("Canvas/Share Dialog(Clone)"));
+		Assert.Null (GameObject.Find (Result));
+		Assert.Equal (6, holder.RightRegion.GroupsContainer.Groups.Count);
+	}
+
+	[Fact]
+	public void CombinationThatCompletesAnAchievementShowsItsPopUp ()
+	{
+		Wait (1);
+		Opened (557, 620, 558, 658, 640, 598, 641);
+		GameHolderController holder = EnterNation (507);
+		OpenGroups (holder, 639, 595);
+		Tap (Tile (holder.LeftRegion, 641));
+		Tap (Tile (holder.RightRegion, 598));
+		Wait (3);
+		Assert.Equal ("", PlayerPrefs.GetString ("achievement", ""));
+		Do ("click " + Result + "/Buttons/Ok");
+		Assert.Equal ("1;", PlayerPrefs.GetString ("achievement", ""));
+		Assert.Contains ("Canvas/Achievement PopUp(Clone)/Caption", Screen ());
+		Do ("click Canvas/Achievement PopUp(Clone)");
+		Wait (1);
+		Assert.Null (GameObject.Find ("Canvas/Achievement PopUp(Clone)"));
+		Assert.NotNull (GameObject.Find ("Canvas/Achievement Dialog(Clone)/Panel/Buttons/Share"));
+	}
+
+	[Fact]
+	public void DoubleTapOpensTheElementDetails ()
+	{
+		GameHolderController holder = EnterNation (507);
+		OpenGroups (holder, 617, 603);
+		Tap (Tile (holder.LeftRegion, 618));
+		Tap (Tile (holder.LeftRegion, 618));
+		string screen = Screen ();
+		Assert.Contains ("Canvas/Element Dialog(Clone)/Panel/Caption  \"Fire\"", screen);
+		Assert.Contains ("Panel/Grid/ElementImage/Image  image e_618_big", screen);
+		Do ("click Canvas/Element Dialog(Clone)/Panel/Buttons/Button Share");
+		Assert.NotNull (GameObject.Find ("Canvas/Share Dialog(Clone)"));
+		Do ("click Canvas/Share Dialog(Clone)/Panel/Close");
+		Do ("click Canvas/Element Dialog(Clone)/Panel/Buttons/Button Close");
+		Wait (1);
+		Assert.Null (GameObject.Find ("Canvas/Element Dialog(Clone)"));
+	}
+}
