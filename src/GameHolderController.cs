@@ -375,8 +375,8 @@ public class GameHolderController : MonoBehaviour
     {
         AnimationInProgress = false;
         ActiveGame activeGame = GameData.Instance.ActiveGame;
-        activeGame.SelectedLeftGroup = null;
-        activeGame.SelectedRightGroup = null;
+        activeGame.SetActiveGroup(RegionSide.Left, null);
+        activeGame.SetActiveGroup(RegionSide.Right, null);
         activeGame.isDisableSelectedElement = false;
         GameScreenController controller = (GameScreenController) SceneController.Instance.ActiveScreenController;
         controller.ShowUI();

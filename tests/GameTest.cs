@@ -33,6 +33,7 @@ public abstract class GameTest : IDisposable
 			typeof(StoreEventsWrapper).GetField (e, BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
 		}
 		GameHolderController.AnimationInProgress = false;
+		ElementDialogController.IsOpened = false;
 		Player.Boot ();
 	}
 

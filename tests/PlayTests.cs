@@ -49,6 +49,11 @@ public class PlayTests : GameTest
 		Wait (1.5f);
 		Assert.False (GameData.Instance.findElements (557).IsNewElement);
 		Assert.False (metals.NewElements.GetComponent<SpriteRenderer> ().enabled);
+		long opened = GameData.Instance.findElements (557).getDateIsOpen ();
+		Start ();
+		Wait (1);
+		Assert.Equal (opened, GameData.Instance.findElements (557).getDateIsOpen ());
+		Assert.Single (GameHistory.Instance.getUnpackHistory ());
 	}
 
 	[Fact]
@@ -147,5 +152,58 @@ public class PlayTests : GameTest
 		Do ("click Canvas/Element Dialog(Clone)/Panel/Buttons/Button Close");
 		Wait (1);
 		Assert.Null (GameObject.Find ("Canvas/Element Dialog(Clone)"));
+	}
+
+	[Fact]
+	public void BordersMarkLastElementsElementsWithoutReactionAndDuplicates ()
+	{
+		Wait (1);
+		GameData.Instance.SetTutorialCompleted ();
+		foreach (string border in new string[] { "dthd.border.noreactionnew", "dthd.border.lastelementnew", "dthd.border.duplicatenew" }) {
+			GameData.Instance.EnableElementBordersOn (3600, border);
+		}
+		Opened (557, 657, 536);
+		Start ();
+		GameHolderController holder = EnterNation (507);
+		OpenGroups (holder, 508, 656);
+		Assert.Equal ("border_last_element", Border (Tile (holder.LeftRegion, 536)));
+		Assert.Equal ("border_no_reaction", Border (Tile (holder.RightRegion, 657)));
+		RealPause ();
+		Tap (Group (holder.LeftRegion, 508));
+		Tap (Group (holder.RightRegion, 656));
+		Wait (1.5f);
+		OpenGroups (holder, 603, 617);
+		Assert.Null (Border (Tile (holder.RightRegion, 618)));
+		Tap (Tile (holder.LeftRegion, 604));
+		Assert.Equal ("border_duplicate", Border (Tile (holder.RightRegion, 618)));
+		Tap (Tile (holder.LeftRegion, 605));
+		Assert.Null (Border (Tile (holder.RightRegion, 618)));
+	}
+
+	private static string Border (ElementController tile)
+	{
+		SpriteRenderer border = tile.transform.Find ("Border").GetComponent<SpriteRenderer> ();
+		return border.enabled ? border.sprite.name : null;
+	}
+
+	[Fact]
+	public void AchievementsAreEarnedByTheirRules ()
+	{
+		Wait (1);
+		GameData data = GameData.Instance;
+		Opened (557, 620, 558, 658, 640, 598, 641);
+		ElementCombination lightTank = data.FindValidCombination (data.findElements (641), data.findElements (598));
+		ElementCombination iron = data.FindValidCombination (data.findElements (604), data.findElements (618));
+		ElementCombination germany = data.Combinations.Find (c => c.componentA.Group.Nation.Id == 700);
+		Assert.True (Achievement.ACHIEVEMENT_1.checkIsComplete (lightTank));
+		Assert.False (Achievement.ACHIEVEMENT_1.checkIsComplete (iron));
+		Assert.False (Achievement.ACHIEVEMENT_2.checkIsComplete (iron));
+		Opened (509, 536, 629);
+		Assert.Equal (8, data.USSR.GetGroupsCount (true));
+		Assert.True (Achievement.ACHIEVEMENT_2.checkIsComplete (iron));
+		Assert.False (Achievement.ACHIEVEMENT_2.checkIsComplete (germany));
+		Assert.False (Achievement.ACHIEVEMENT_4.checkIsComplete (iron));
+		AchievementController.Instance.newCombination (lightTank);
+		Assert.Equal ("1;2;", PlayerPrefs.GetString ("achievement", ""));
 	}
 }
