@@ -17,15 +17,22 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest ()
 	{
+		Engine.Reset ();
 		Environment.SetEnvironmentVariable ("PLAYER_DATA", DataFolder);
-		Start ();
+		Boot ();
 	}
 
-	// What the next start of the player sees: the engine and the game's statics as a fresh process
-	// has them, the same data folder.
+	// The player quits and starts the game again: the engine and the game's statics as a fresh
+	// process has them, the same data folder.
 	protected void Start ()
 	{
+		Engine.Quit ();
 		Engine.Reset ();
+		Boot ();
+	}
+
+	private static void Boot ()
+	{
 		foreach (Type t in new Type[] { typeof(GameSetting), typeof(GameHistory), typeof(AchievementController) }) {
 			t.GetField ("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
 		}
