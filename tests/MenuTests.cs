@@ -1,4 +1,4 @@
-using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using ru.cyvomex.tanks;
 using ru.cyvomex.tanks.controller.screen;
@@ -84,8 +84,11 @@ public class MenuTests : GameTest
 		Wait (3);
 		Do ("click " + Menu + "Play");
 		Transform content = GameObject.Find (Nations.TrimEnd ('/')).transform;
-		Assert.Equal ("Nation 507", content.GetChild (0).name);
-		Assert.Equal ("Nation 700", content.GetChild (1).name);
+		List<string> order = new List<string> ();
+		foreach (Transform child in content) {
+			order.Add (child.name);
+		}
+		Assert.Equal (new[] { "Nation 507", "Nation 700" }, order.ToArray ());
 		CarouselHelper carousel = content.parent.GetComponent<CarouselHelper> ();
 		Do ("click " + Nations + "Nation 700");
 		Assert.Equal ("Nation 700", carousel.CenterElement.name);

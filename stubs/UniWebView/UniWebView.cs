@@ -7,13 +7,11 @@ using UnityEngine;
 
 public class UniWebViewMessage
 {
-	public readonly string rawMessage;
 	public readonly string path;
 	public readonly Dictionary<string, string> args = new Dictionary<string, string> ();
 
 	public UniWebViewMessage (string raw)
 	{
-		rawMessage = raw;
 		string rest = raw.Substring (raw.IndexOf ("://") + 3);
 		int q = rest.IndexOf ('?');
 		path = q < 0 ? rest : rest.Substring (0, q);

@@ -22,11 +22,6 @@ namespace UnityEngine
 			set { m_GameObject.name = value; }
 		}
 
-		public string tag {
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
 		public Renderer renderer {
 			get { return GetComponent<Renderer> (); }
 		}
@@ -60,25 +55,6 @@ namespace UnityEngine
 			return m_GameObject.GetComponentsInChildren<T> ();
 		}
 
-		public T[] GetComponentsInChildren<T> (bool includeInactive)
-		{
-			return m_GameObject.GetComponentsInChildren<T> (includeInactive);
-		}
-
-		public bool CompareTag (string t)
-		{
-			return m_GameObject.tag == t;
-		}
-
-		public void SendMessage (string methodName)
-		{
-			m_GameObject.SendMessage (methodName);
-		}
-
-		public void SendMessage (string methodName, object value)
-		{
-			m_GameObject.SendMessage (methodName, value);
-		}
 	}
 
 	public class Behaviour : Component
@@ -113,28 +89,12 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine (string methodName)
 		{
-			return StartCoroutine (methodName, null);
-		}
-
-		public Coroutine StartCoroutine (string methodName, object value)
-		{
-			System.Reflection.MethodInfo m = Engine.FindMethod (GetType (), methodName, value != null);
+			System.Reflection.MethodInfo m = Engine.FindMethod (GetType (), methodName, false);
 			if (m == null) {
 				Debug.LogError ("Coroutine '" + methodName + "' couldn't be started");
 				return null;
 			}
-			IEnumerator routine = (IEnumerator)m.Invoke (this, m.GetParameters ().Length == 0 ? null : new object[] { value });
-			return Engine.StartCoroutine (this, routine, methodName);
-		}
-
-		public void StopCoroutine (string methodName)
-		{
-			Engine.StopCoroutines (this, c => c.methodName == methodName);
-		}
-
-		public void StopCoroutine (IEnumerator routine)
-		{
-			Engine.StopCoroutines (this, c => c.root == routine);
+			return Engine.StartCoroutine (this, (IEnumerator)m.Invoke (this, null), methodName);
 		}
 
 		public void StopCoroutine (Coroutine routine)
@@ -149,32 +109,12 @@ namespace UnityEngine
 
 		public void Invoke (string methodName, float time)
 		{
-			Engine.AddInvoke (this, methodName, time, -1);
-		}
-
-		public void InvokeRepeating (string methodName, float time, float repeatRate)
-		{
-			Engine.AddInvoke (this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke ()
-		{
-			Engine.CancelInvoke (this, null);
+			Engine.AddInvoke (this, methodName, time);
 		}
 
 		public void CancelInvoke (string methodName)
 		{
 			Engine.CancelInvoke (this, methodName);
-		}
-
-		public bool IsInvoking (string methodName)
-		{
-			return Engine.IsInvoking (this, methodName);
-		}
-
-		public static void print (object message)
-		{
-			Debug.Log (message);
 		}
 	}
 }

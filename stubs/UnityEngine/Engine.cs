@@ -33,7 +33,6 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method;
 			public float time;
-			public float repeat;
 		}
 
 		public static void Run (float seconds)
@@ -341,24 +340,18 @@ namespace UnityEngine
 
 		// ---- invoke ----
 
-		internal static void AddInvoke (MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke (MonoBehaviour owner, string method, float time)
 		{
 			InvokeEntry e = new InvokeEntry ();
 			e.owner = owner;
 			e.method = method;
 			e.time = Time.time + Math.Max (time, 0.0001f);
-			e.repeat = repeat;
 			invokes.Add (e);
 		}
 
 		internal static void CancelInvoke (MonoBehaviour owner, string method)
 		{
 			invokes.RemoveAll (i => i.owner == owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking (MonoBehaviour owner, string method)
-		{
-			return invokes.Exists (i => i.owner == owner && i.method == method);
 		}
 
 		private static void RunInvokes ()
@@ -369,13 +362,8 @@ namespace UnityEngine
 				if (!invokes.Contains (e)) {
 					continue;
 				}
-				if (e.repeat > 0) {
-					e.time += e.repeat;
-				} else {
-					invokes.Remove (e);
-				}
+				invokes.Remove (e);
 				if (e.owner.m_Destroyed) {
-					invokes.Remove (e);
 					continue;
 				}
 				MethodInfo m = FindMethod (e.owner.GetType (), e.method, false);

@@ -116,11 +116,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent (string type)
-		{
-			return GetComponent (Engine.FindType (type));
-		}
-
 		public T[] GetComponents<T> ()
 		{
 			List<T> list = new List<T> ();
@@ -134,51 +129,27 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T> ()
 		{
-			return GetComponentInChildren<T> (false);
-		}
-
-		public T GetComponentInChildren<T> (bool includeInactive)
-		{
-			T[] all = GetComponentsInChildren<T> (includeInactive);
+			T[] all = GetComponentsInChildren<T> ();
 			return all.Length > 0 ? all [0] : default(T);
 		}
 
+		// The active part of the tree only.
 		public T[] GetComponentsInChildren<T> ()
 		{
-			return GetComponentsInChildren<T> (false);
-		}
-
-		public T[] GetComponentsInChildren<T> (bool includeInactive)
-		{
 			List<T> list = new List<T> ();
-			CollectInChildren (this, includeInactive, list);
+			CollectInChildren (this, list);
 			return list.ToArray ();
 		}
 
-		private static void CollectInChildren<T> (GameObject go, bool includeInactive, List<T> list)
+		private static void CollectInChildren<T> (GameObject go, List<T> list)
 		{
-			if (!includeInactive && !go.m_ActiveSelf) {
+			if (!go.m_ActiveSelf) {
 				return;
 			}
 			list.AddRange (go.GetComponents<T> ());
 			foreach (Transform child in go.m_Transform.m_Children.ToArray ()) {
-				CollectInChildren (child.m_GameObject, includeInactive, list);
+				CollectInChildren (child.m_GameObject, list);
 			}
-		}
-
-		public bool CompareTag (string t)
-		{
-			return tag == t;
-		}
-
-		public void SendMessage (string methodName)
-		{
-			SendMessage (methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage (string methodName, object value)
-		{
-			SendMessage (methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		public void SendMessage (string methodName, SendMessageOptions options)

@@ -21,7 +21,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -46,11 +45,6 @@ namespace UnityEngine
 		public static Touch GetTouch (int index)
 		{
 			return touch;
-		}
-
-		public static bool GetMouseButton (int button)
-		{
-			return button == 0 && pressed;
 		}
 
 		public static bool GetMouseButtonDown (int button)

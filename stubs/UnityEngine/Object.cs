@@ -16,11 +16,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID ()
-		{
-			return instanceId;
-		}
-
 		internal static bool IsNull (Object o)
 		{
 			return ReferenceEquals (o, null) || o.m_Destroyed;
@@ -115,27 +110,6 @@ namespace UnityEngine
 			return (T)Cloner.Instantiate (original, null);
 		}
 
-		public static T FindObjectOfType<T> () where T : Object
-		{
-			return (T)FindObjectOfType (typeof(T));
-		}
-
-		public static Object FindObjectOfType (Type type)
-		{
-			foreach (GameObject go in Engine.AllSceneObjects ()) {
-				if (!go.activeInHierarchy) {
-					continue;
-				}
-				if (type == typeof(GameObject)) {
-					return go;
-				}
-				Component c = go.GetComponent (type);
-				if (c != null) {
-					return c;
-				}
-			}
-			return null;
-		}
 	}
 
 	[AttributeUsage (AttributeTargets.Field)]

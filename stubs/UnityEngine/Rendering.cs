@@ -74,7 +74,6 @@ namespace UnityEngine
 	// An orthographic camera looking down +z; screen pixels map onto its view rectangle.
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 		public int cullingMask = -1;
 
@@ -139,17 +138,6 @@ namespace UnityEngine
 			Vector3 s = transform.lossyScale;
 			Vector2 c = Center;
 			return Math.Abs (p.x - c.x) <= Math.Abs (size.x * s.x) / 2 && Math.Abs (p.y - c.y) <= Math.Abs (size.y * s.y) / 2;
-		}
-	}
-
-	public class CircleCollider2D : Collider2D
-	{
-		public float radius = 0.5f;
-
-		internal override bool Contains (Vector2 p)
-		{
-			Vector3 s = transform.lossyScale;
-			return (p - Center).magnitude <= radius * Math.Max (Math.Abs (s.x), Math.Abs (s.y));
 		}
 	}
 

@@ -86,11 +86,6 @@ namespace UnityEngine
 			servers [host] = server;
 		}
 
-		public static void Unregister (string host)
-		{
-			servers.Remove (host);
-		}
-
 		internal static StandInServer Find (string host)
 		{
 			StandInServer s;

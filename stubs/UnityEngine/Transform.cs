@@ -23,11 +23,6 @@ namespace UnityEngine
 			set { m_LocalScale = value; }
 		}
 
-		public Quaternion localRotation {
-			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; }
-		}
-
 		public Quaternion rotation {
 			get { return m_LocalRotation; }
 			set { m_LocalRotation = value; }
@@ -60,15 +55,6 @@ namespace UnityEngine
 				}
 				return t;
 			}
-		}
-
-		public int childCount {
-			get { return m_Children.Count; }
-		}
-
-		public Transform GetChild (int index)
-		{
-			return m_Children [index];
 		}
 
 		public void SetParent (Transform p)
@@ -105,12 +91,7 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetSiblingIndex ()
-		{
-			return m_Parent == null ? Engine.roots.IndexOf (m_GameObject) : m_Parent.m_Children.IndexOf (this);
-		}
-
-		public void SetSiblingIndex (int index)
+		private void SetSiblingIndex (int index)
 		{
 			if (m_Parent == null) {
 				return;
@@ -166,16 +147,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public bool IsChildOf (Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent) {
-				if (t == p) {
-					return true;
-				}
-			}
-			return false;
 		}
 
 		public IEnumerator GetEnumerator ()

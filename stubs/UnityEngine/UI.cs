@@ -79,11 +79,6 @@ namespace UnityEngine.Events
 			listeners.Add (call);
 		}
 
-		public void RemoveAllListeners ()
-		{
-			listeners.Clear ();
-		}
-
 		public void Invoke ()
 		{
 			InvokePersistent (null);
@@ -267,8 +262,6 @@ namespace UnityEngine.UI
 	public class ScrollRect : UIBehaviour
 	{
 		public RectTransform content;
-		public bool horizontal = true;
-		public bool vertical = true;
 		[NonSerialized] public Vector2 velocity;
 		[NonSerialized] private float normalizedX;
 
