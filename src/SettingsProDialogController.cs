@@ -2,7 +2,7 @@ using ru.cyvomex.tanks.audio;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class SettingsProDialogController : MonoBehaviour
+public class SettingsProDialogController : MonoBehaviour, IDialogController
 {
 	public void Awake () {
 		var resetBtn = transform.Find("Panel/DataReset").gameObject;

@@ -40,6 +40,9 @@ public abstract class GameTest : IDisposable
 			typeof(StoreEventsWrapper).GetField (e, BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
 		}
 		GameHolderController.AnimationInProgress = false;
+		// UtilLocale picks the language once a process: the saved one, else the system's (English).
+		string locale = PlayerPrefs.GetString ("PLAYER_PREFS_KEY_LOCALE", "");
+		SmartLocalization.LanguageManager.Instance.ChangeLanguage (locale.Length > 0 ? locale : "en");
 		ElementDialogController.IsOpened = false;
 		Player.Boot ();
 	}

@@ -19,6 +19,10 @@ namespace Servers
 		{
 			string path = Uri.UnescapeDataString (request.Path).TrimStart ('/');
 			string file = Path.Combine (Root, path);
+			if (!path.Contains ("..") && !File.Exists (file) && request.Host == "static.cdn.example" && path.EndsWith (".png")) {
+				// Share pictures are art: a missing one is a blank placeholder, as all art here.
+				return new StandInResponse (200, new Texture2D (128, 128).EncodeToPNG ());
+			}
 			if (path.Contains ("..") || !File.Exists (file)) {
 				Debug.Log ("[Content] 404 " + request.Url);
 				return new StandInResponse (404, "Not Found");
