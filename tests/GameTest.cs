@@ -40,11 +40,29 @@ public abstract class GameTest : IDisposable
 			typeof(StoreEventsWrapper).GetField (e, BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
 		}
 		GameHolderController.AnimationInProgress = false;
+		foreach (Type t in typeof(GameData).Assembly.GetTypes ()) {
+			foreach (FieldInfo f in t.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if (typeof(Delegate).IsAssignableFrom (f.FieldType) && !f.IsInitOnly && f.GetValue (null) != null) {
+					f.SetValue (null, WithoutDestroyedTargets ((Delegate)f.GetValue (null)));
+				}
+			}
+		}
 		// UtilLocale picks the language once a process: the saved one, else the system's (English).
 		string locale = PlayerPrefs.GetString ("PLAYER_PREFS_KEY_LOCALE", "");
 		SmartLocalization.LanguageManager.Instance.ChangeLanguage (locale.Length > 0 ? locale : "en");
 		ElementDialogController.IsOpened = false;
 		Player.Boot ();
+	}
+
+	// Handlers left by objects of the previous start are not there in a fresh process.
+	private static Delegate WithoutDestroyedTargets (Delegate d)
+	{
+		foreach (Delegate handler in d.GetInvocationList ()) {
+			if (handler.Target is UnityEngine.Object && (UnityEngine.Object)handler.Target == null) {
+				d = Delegate.Remove (d, handler);
+			}
+		}
+		return d;
 	}
 
 	public void Dispose ()

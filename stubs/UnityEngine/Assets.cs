@@ -43,11 +43,14 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		// Size from a PNG header; bytes that are no image give Unity's 8x8 error texture.
-		internal static Texture2D FromBytes (byte[] data)
+		// Size from a PNG header (named after its file, for the screen output); bytes that are no
+		// image give Unity's 8x8 error texture.
+		internal static Texture2D FromBytes (byte[] data, string name)
 		{
 			if (data != null && data.Length > 24 && data [1] == 'P' && data [2] == 'N' && data [3] == 'G') {
-				return new Texture2D (ReadInt (data, 16), ReadInt (data, 20));
+				Texture2D png = new Texture2D (ReadInt (data, 16), ReadInt (data, 20));
+				png.name = name;
+				return png;
 			}
 			Texture2D error = new Texture2D (8, 8);
 			error.wrapMode = TextureWrapMode.Clamp;

@@ -139,7 +139,7 @@ namespace UnityEngine
 		}
 
 		public Texture2D texture {
-			get { return Texture2D.FromBytes (bytes); }
+			get { return Texture2D.FromBytes (bytes, System.IO.Path.GetFileNameWithoutExtension (url.Split ('?') [0])); }
 		}
 
 		public AssetBundle assetBundle {
