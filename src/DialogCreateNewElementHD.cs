@@ -189,8 +189,8 @@ public class DialogCreateNewElementHD : MonoBehaviour, IDialogController, IHardB
     /// </summary>
     private IEnumerator AnimateTip()
     {
-        GameObject A = FactoryEntity.GetUnknownElement(this.m_containerElementA.parent);
-        GameObject B = FactoryEntity.GetUnknownElement(this.m_containerElementB.parent);
+        GameObject A = this.m_elementA;
+        GameObject B = this.m_elementB;
         A.transform.localPosition = this.m_containerElementA.localPosition;
         B.transform.localPosition = this.m_containerElementB.localPosition;
 

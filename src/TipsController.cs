@@ -302,7 +302,7 @@ public class TipsController : MonoBehaviour {
         gameScreen.Hide();
 
         // Only the first result element is revealed, even when the combination produces several.
-        var resultStruct = new ResultStruct(combination.result[0]);
+        var resultStruct = new ResultStruct(new[] { new EventStruct(combination.componentA, Vector3.zero), new EventStruct(combination.componentB, Vector3.zero) }, new List<Element> { combination.result[0] });
         var dialog = DialogCreateNewElementHD.ShowTip(resultStruct, SceneController.Instance.Canvas.transform);
 
         // Clearing the active screen before ShowGameScreen makes the game screen be rebuilt when
