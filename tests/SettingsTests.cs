@@ -80,6 +80,15 @@ public class SettingsTests : GameTest
 		Do ("key Escape");
 		Wait (1);
 		Assert.IsType<MainScreenController> (SceneController.Instance.ActiveScreenController);
+		Wait (1);
+		GameHolderController holder = EnterNation (507);
+		OpenGroups (holder, 617, 603);
+		Tap (Tile (holder.LeftRegion, 618));
+		Tap (Tile (holder.LeftRegion, 618));
+		Do ("key Escape");
+		Wait (1);
+		Assert.False (Active ("Canvas/Element Dialog(Clone)"));
+		Assert.IsType<GameScreenController> (SceneController.Instance.ActiveScreenController);
 	}
 
 	[Fact]
