@@ -315,9 +315,8 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 					lazyLoadElementsToSharpChar.RemoveAt(0);
 					char charElement = '#';
 
-					// Only the "#" and "ru" branches compare lazyLoadLastChar before calling
-					// createAndChar, which updates it. A new letter gets a header, then the
-					// element.
+					// A new letter gets a header (createAndChar updates lazyLoadLastChar), then
+					// the element.
 					if(lazyLoadLastChar != charElement){					
 						this.createAndChar(charElement,lazyLoadCountElements == 0);
 						this.createAndElements(charElement,element,true);
@@ -356,10 +355,8 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 
 					char charElement = element.Caption[0];
 					if(lazyLoadLastChar != charElement){					
-						// In this branch lazyLoadLastChar is set before createAndChar runs, so
-						// createAndChar sees the new letter and the closing border it adds carries
-						// that letter's name.
-						lazyLoadLastChar = charElement;
+						// createAndChar sets lazyLoadLastChar, as in the other branches; set here
+						// first, it added a stray closing border before the first header.
 						this.createAndChar(charElement,lazyLoadCountElements == 0);
 					}
 					this.createAndElements(charElement,element,false);
@@ -460,7 +457,8 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 					activeGame.SelectedRightGroup = element.Group;
 				}
 				else {
-					activeGame.SelectedLeftGroup = element.Group;
+					// Through SetActiveGroup, so the replaced group's selected element goes too.
+					activeGame.SetActiveGroup(RegionSide.Left, element.Group);
 				}
 				SceneController.Instance.ShowGameScreen(null);
 			});
