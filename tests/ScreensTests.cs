@@ -220,11 +220,7 @@ public class ScreensTests : GameTest
 		Do ("click " + credits + "Studio");
 		Do ("click " + credits + "Publisher");
 		UtilLocale.Instance.SetLocale ("ru");
-		try {
-			Do ("click " + credits + "Studio");
-		} finally {
-			UtilLocale.Instance.SetLocale ("en");
-		}
+		Do ("click " + credits + "Studio");
 		Assert.Equal (new[] { "http://studio.example/index_en.html", "http://publisher.example/", "http://studio.example" }, Engine.OpenedURLs.ToArray ());
 		Do ("click " + credits + "Back");
 		Wait (1);
@@ -238,11 +234,7 @@ public class ScreensTests : GameTest
 		Wait (1);
 		Opened (557, 620);
 		UtilLocale.Instance.SetLocale ("ru");
-		try {
-			OpenGlossary ();
-		} finally {
-			UtilLocale.Instance.SetLocale ("en");
-		}
+		OpenGlossary ();
 		Assert.Equal ("Line|BorderUp Ж|Element: Железо|BorderDown Ж|Line|BorderUp К|Element: Кузница|BorderDown К|Line|BorderUp О|Element: Огонь|BorderDown О|"
 			+ "Line|BorderUp Р|Element: Рабочий|Element: Руда|BorderDown Р|Line|BorderUp У|Element: Уголь|BorderDown У|EmptyBlock", Rows (Words + "ScrollPanel", false));
 		Assert.Equal ("Ж|О|У", Rows (Words + "ABCPanelMain", false));

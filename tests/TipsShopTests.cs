@@ -148,22 +148,14 @@ public class TipsShopTests : GameTest
 		Wait (1);
 		Assert.IsType<GameScreenController> (Active ());
 
-		if (Resources.Load<GameObject> ("Prefabs/Screen/HelpScreen") != null) {
-			Do ("click " + Menu + "Button Help");
-			Wait (1);
-			Button shop = Array.Find (((Component)Active ()).GetComponentsInChildren<Button> (), b => b.name.Contains ("Shop"));
-			Do ("click " + PathOf (shop.transform));
-			Wait (1);
-			Assert.IsType<ShopScreenController> (Active ());
-			Do ("click " + Shop + "Exit");
-			Wait (1);
-			Assert.IsType<HelpScreenController> (Active ());
-		}
-	}
-
-	private static string PathOf (Transform t)
-	{
-		return t.parent == null ? t.name : PathOf (t.parent) + "/" + t.name;
+		Do ("click " + Menu + "Button Help");
+		Wait (1);
+		Do ("click Canvas/HelpScreen(Clone)/SecondPanel/Main/Shop");
+		Wait (1);
+		Assert.IsType<ShopScreenController> (Active ());
+		Do ("click " + Shop + "Exit");
+		Wait (1);
+		Assert.IsType<HelpScreenController> (Active ());
 	}
 
 	[Fact]
