@@ -29,7 +29,7 @@ namespace Servers
 
 		public readonly List<Post> Posts = new List<Post> ();
 		// Uploaded images by id (VK photo, Twitter media id).
-		public readonly Dictionary<string, byte[]> Uploads = new Dictionary<string, byte[]> ();
+		private readonly Dictionary<string, byte[]> uploads = new Dictionary<string, byte[]> ();
 		private readonly Dictionary<string, string> tokens = new Dictionary<string, string> ();
 		private readonly Dictionary<string, string> pins = new Dictionary<string, string> ();
 		private readonly Dictionary<string, string> users = new Dictionary<string, string> ();
@@ -98,7 +98,7 @@ namespace Servers
 			}
 			if (method == "photos.saveWallPhoto") {
 				string key = Field (q, "photo");
-				if (key == null || !Uploads.ContainsKey (key) || Field (q, "hash") != Hash (key)) {
+				if (key == null || !uploads.ContainsKey (key) || Field (q, "hash") != Hash (key)) {
 					return Json (200, new { error = new { error_code = 100, error_msg = "photo is undefined" } });
 				}
 				return Json (200, new { response = new object[] { new { id = "photo" + user + "_" + key, owner_id = user } } });
@@ -106,7 +106,7 @@ namespace Servers
 			if (method == "wall.post") {
 				byte[] image;
 				string attachment = Field (q, "attachments") ?? "";
-				Uploads.TryGetValue (attachment.Substring (attachment.LastIndexOf ('_') + 1), out image);
+				uploads.TryGetValue (attachment.Substring (attachment.LastIndexOf ('_') + 1), out image);
 				return Json (200, new { response = new { post_id = Keep ("vk", user, Field (q, "message"), q, image) } });
 			}
 			return Json (200, new { error = new { error_code = 3, error_msg = "Unknown method passed" } });
@@ -159,7 +159,7 @@ namespace Servers
 			}
 			if (r.Path == "/1.1/statuses/update.json") {
 				byte[] image;
-				Uploads.TryGetValue (Field (r.Form, "media_ids") ?? "", out image);
+				uploads.TryGetValue (Field (r.Form, "media_ids") ?? "", out image);
 				return Json (200, new { id_str = Keep ("twitter", user, Field (r.Form, "status"), r.Form, image).ToString (), text = Field (r.Form, "status") });
 			}
 			return new StandInResponse (404, "Not Found");
@@ -199,14 +199,14 @@ namespace Servers
 		private string Upload (byte[] data)
 		{
 			string id = (++serial).ToString ();
-			Uploads [id] = data;
+			uploads [id] = data;
 			return id;
 		}
 
 		private string Hash (string key)
 		{
 			byte[] data;
-			Uploads.TryGetValue (key, out data);
+			uploads.TryGetValue (key, out data);
 			return GameServer.Signature (key + ":" + (data == null ? "" : Convert.ToBase64String (data))).Substring (0, 16);
 		}
 

@@ -13,7 +13,7 @@ namespace Servers
 		public static ContentServer Content { get; private set; }
 		public static AnalyticsServer Analytics { get; private set; }
 		public static SocialServer Social { get; private set; }
-		public static ConnectivityServer Connectivity { get; private set; }
+		private static ConnectivityServer connectivity;
 
 		// While false every stand-in server is unreachable (the phone is offline).
 		public static bool Online = true;
@@ -27,7 +27,7 @@ namespace Servers
 				Content = new ContentServer (Path.Combine (AppContext.BaseDirectory, "Content"));
 				Analytics = new AnalyticsServer ();
 				Social = new SocialServer ();
-				Connectivity = new ConnectivityServer ();
+				connectivity = new ConnectivityServer ();
 				Online = true;
 			}
 			StandInServers.Register ("api.parse.com", Game);
@@ -39,7 +39,7 @@ namespace Servers
 			foreach (string host in SocialServer.Hosts) {
 				StandInServers.Register (host, Social);
 			}
-			StandInServers.Register ("www.google.com", Connectivity);
+			StandInServers.Register ("www.google.com", connectivity);
 		}
 	}
 
