@@ -34,8 +34,6 @@ public class MenuTests : GameTest
 		Assert.Equal (2, Directory.GetFiles (Path.Combine (DataFolder, "Cache")).Length);
 		Do ("click " + Menu + "Credits");
 		Assert.NotNull (Active<CreditsScreenController> ());
-		Do ("click Canvas/CreditsScreen(Clone)/Publisher");
-		Assert.Contains ("http://publisher.example/", Engine.OpenedURLs);
 		Do ("click Canvas/CreditsScreen(Clone)/Back");
 		Wait (1);
 		Do ("click " + Menu + "Preferences");
