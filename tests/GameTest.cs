@@ -92,7 +92,7 @@ public abstract class GameTest : IDisposable
 		Wait (3);
 		if (GameObject.Find ("Canvas/Plugin(Clone)") != null) {
 			Do ("click Canvas/Plugin(Clone)/Play");
-			Wait (1);
+			Wait (3);
 		}
 		Do ("click Canvas/MainScreen(Clone)/Menu/Play");
 		Wait (1);

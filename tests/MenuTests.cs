@@ -27,8 +27,12 @@ public class MenuTests : GameTest
 			labels += label == null ? "" : label.GetComponent<UnityEngine.UI.Text> ().text + ";";
 		}
 		Assert.Matches ("Loading 0%;.*Loading [1-9][0-9]?%;.*Loading 99%;", labels);
+		Assert.DoesNotContain (Menu, Screen ());
 		Wait (3);
-		Assert.Contains ("MainScreen(Clone)  anim{State=2}", Screen ());
+		string screen = Screen ();
+		Assert.Contains ("MainScreen(Clone)  anim{State=2}", screen);
+		Assert.Contains (Menu + "Play", screen);
+		Assert.DoesNotContain ("Logo/Loading", screen);
 		Assert.True (SceneController.Instance.GameInitialized);
 		Assert.True (GameData.Instance.SocialAuthIsDisabled ());
 		Assert.Equal (2, Directory.GetFiles (Path.Combine (DataFolder, "Cache")).Length);
@@ -36,6 +40,7 @@ public class MenuTests : GameTest
 		Assert.NotNull (Active<CreditsScreenController> ());
 		Do ("click Canvas/CreditsScreen(Clone)/Back");
 		Wait (1);
+		Assert.DoesNotContain ("Logo/Loading", Screen ());
 		Do ("click " + Menu + "Preferences");
 		Assert.NotNull (GameObject.Find ("Canvas/DialogSettingsPro(Clone)"));
 		Do ("click Canvas/DialogSettingsPro(Clone)/Panel/Close");
@@ -97,6 +102,25 @@ public class MenuTests : GameTest
 		Assert.IsType<GameScreenController> (SceneController.Instance.ActiveScreenController);
 		Assert.Equal (700, GameData.Instance.ActiveGame.ActiveNation.Id);
 		Assert.Contains ("g_701", ImagesController.Instance.images.Keys);
+	}
+
+	[Fact]
+	public void FailedNationDownloadOffersARetryThatOpensTheGame ()
+	{
+		Wait (3);
+		StandInServers.Register ("content.example", new ContentServer (DataFolder));
+		Directory.Delete (Path.Combine (DataFolder, "Cache"), true);
+		Do ("click " + Menu + "Play");
+		Do ("click " + Nations + "Nation 507");
+		Wait (2);
+		Assert.NotNull (GameObject.Find ("Canvas/ConnectionFailed(Clone)"));
+		Assert.NotNull (Active<NationsScreenController> ());
+		StandIns.RegisterAll (false);
+		Do ("click Canvas/ConnectionFailed(Clone)/Button Retry");
+		Wait (2);
+		Assert.Null (GameObject.Find ("Canvas/ConnectionFailed(Clone)"));
+		Assert.IsType<GameScreenController> (SceneController.Instance.ActiveScreenController);
+		Assert.Equal (507, GameData.Instance.ActiveGame.ActiveNation.Id);
 	}
 
 	[Fact]

@@ -20,7 +20,7 @@ public class StartTests : GameTest
 		Assert.Equal (3, ShopInventoryWrapper.GetItemBalance (InGameStore.TIP_COMBINATION_PRODUCT_ID));
 		Wait (3);
 		Assert.IsType<MainScreenController> (SceneController.Instance.ActiveScreenController);
-		Assert.Contains ("/Canvas/MainScreen(Clone)/Logo/Loading  \"Loading", Screen ());
+		Assert.Contains ("/Canvas/MainScreen(Clone)/Menu/Play", Screen ());
 		Assert.Equal ("en", UtilLocale.Instance.GetLocale ());
 	}
 

@@ -155,7 +155,9 @@ namespace ru.cyvomex.tanks.controller.screen
 
 		public void HandleFailed(string error)
 		{
-			throw new NotImplementedException(error);
+			ConnectionFailedCtrl.Create(delegate(bool result) {
+				loadAssetBundleAndStartGame();
+			});
 		}
 		#endregion ILoadContent
 
