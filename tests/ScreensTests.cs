@@ -54,11 +54,10 @@ public class ScreensTests : GameTest
 			+ "Line|BorderUp O|Element: Ore|BorderDown O|Line|BorderUp W|Element: Worker|BorderDown W|EmptyBlock", Rows (Words + "ScrollPanel", false));
 		Assert.Equal ("C|I|W", Rows (Words + "ABCPanelMain", false));
 		Assert.Equal ("F|O", Rows (Words + "ABCPanelMinor", false));
-		// No layout is computed here: the header gets the place the layout group would give it.
 		RectTransform header = (RectTransform)System.Array.Find (GameObject.Find (Words + "ScrollPanel").GetComponentsInChildren<Text> (), t => t.name == "O").transform.parent;
-		header.anchoredPosition = new Vector2 (0, -345);
+		Assert.True (header.anchoredPosition.y < 0);
 		Do ("click " + Words + "ABCPanelMinor/O");
-		Assert.Equal (345, ((RectTransform)GameObject.Find (Words + "ScrollPanel").transform).anchoredPosition.y);
+		Assert.Equal (-header.anchoredPosition.y, ((RectTransform)GameObject.Find (Words + "ScrollPanel").transform).anchoredPosition.y);
 		Do ("click " + Words + "ScrollPanel/Element: Iron/Iron");
 		Assert.Contains (Dialog + "Caption  \"Iron\"", Screen ());
 		Do ("click " + Dialog + "Buttons/Button Close");
@@ -126,7 +125,7 @@ public class ScreensTests : GameTest
 		Do ("drag 500 40 300 40");
 		Wait (1);
 		Assert.Equal (GlossaryScreenMode.GLOSSARY, glossary.mode);
-		Assert.Contains ("Element: Fire  image glossary_item", Screen ());
+		Assert.Contains ("Element: Coal  image glossary_item", Screen ());
 		Do ("click " + Glossary + "Menu/Back");
 		Wait (1);
 		Assert.NotNull (Active<GameScreenController> ());

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI, UnityEngine.EventSystems and UnityEngine.Events: components hold
-// their state, events really invoke their listeners, nothing is laid out or drawn.
+// their state, events really invoke their listeners, a vertical layout group places its rows,
+// nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -306,6 +307,41 @@ namespace UnityEngine.UI
 
 	public class VerticalLayoutGroup : LayoutGroup
 	{
+		// The height of the active children one under another.
+		internal float preferredHeight {
+			get {
+				float height = 0;
+				foreach (Transform t in transform) {
+					if (t.gameObject.activeSelf && t is RectTransform) {
+						height += Height ((RectTransform)t);
+					}
+				}
+				return height;
+			}
+		}
+
+		private static float Height (RectTransform child)
+		{
+			LayoutElement e = child.GetComponent<LayoutElement> ();
+			return e != null && e.preferredHeight >= 0 ? e.preferredHeight : child.sizeDelta.y;
+		}
+
+		// While enabled, each frame places the active children one under another from the top,
+		// each as tall as its LayoutElement's preferred height, else its own height.
+		private void LateUpdate ()
+		{
+			float y = 0;
+			foreach (Transform t in transform) {
+				RectTransform child = t as RectTransform;
+				if (child == null || !t.gameObject.activeSelf) {
+					continue;
+				}
+				float height = Height (child);
+				child.sizeDelta = new Vector2 (child.sizeDelta.x, height);
+				child.anchoredPosition = new Vector2 (child.anchoredPosition.x, -(y + height * (1 - child.pivot.y)));
+				y += height;
+			}
+		}
 	}
 
 	public class GridLayoutGroup : LayoutGroup
@@ -315,6 +351,12 @@ namespace UnityEngine.UI
 
 	public class ContentSizeFitter : UIBehaviour
 	{
+		// While enabled, each frame the object is made as tall as its layout group's children.
+		private void LateUpdate ()
+		{
+			RectTransform rt = (RectTransform)transform;
+			rt.sizeDelta = new Vector2 (rt.sizeDelta.x, GetComponent<VerticalLayoutGroup> ().preferredHeight);
+		}
 	}
 
 	public static class LayoutUtility
