@@ -58,6 +58,9 @@ public static class Program
 			Input.PressKey ((KeyCode)Enum.Parse (typeof(KeyCode), c [1]));
 			Frames ();
 			break;
+		case "net":
+			Servers.StandIns.Online = c [1] == "on";
+			break;
 		case "show":
 			Console.Write (Engine.Show ());
 			break;

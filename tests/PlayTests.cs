@@ -169,12 +169,20 @@ public class PlayTests : GameTest
 	{
 		Wait (1);
 		GameData.Instance.SetTutorialCompleted ();
-		foreach (string border in new string[] { "dthd.border.noreactionnew", "dthd.border.lastelementnew", "dthd.border.duplicatenew" }) {
-			GameData.Instance.EnableElementBordersOn (3600, border);
-		}
 		Opened (557, 657, 536);
 		Start ();
 		GameHolderController holder = EnterNation (507);
+		Do ("click Canvas/GameScreen(Clone)/Game Menu/Panel/Button Shop");
+		Wait (1);
+		foreach (string border in new string[] { "No Reaction", "Last Element", "Duplicate" }) {
+			Do ("click Canvas/Shop Screen(Clone)/Borders/" + border + "/Buy");
+		}
+		foreach (string border in new string[] { "dthd.border.noreactionnew", "dthd.border.lastelementnew", "dthd.border.duplicatenew" }) {
+			Unibiller.MarkPaid (border);
+		}
+		Wait (1);
+		Do ("click Canvas/Shop Screen(Clone)/Exit");
+		Wait (1);
 		OpenGroups (holder, 508, 656);
 		Assert.Equal ("border_last_element", Border (Tile (holder.LeftRegion, 536)));
 		Assert.Equal ("border_no_reaction", Border (Tile (holder.RightRegion, 657)));

@@ -159,40 +159,29 @@ public class TipsShopTests : GameTest
 	}
 
 	[Fact]
-	public void AuthorizeSetsBalancesAndOfflineEventsAreSentWhenTheConnectionReturns ()
+	public void TheServerKeepsBalancesAcrossStartsAndOfflineTipsAreSentWhenTheConnectionReturns ()
 	{
-		GameServer.Device device = new GameServer.Device ();
-		device.Tips ["tip_element"] = 7;
-		device.Tips ["tip_group"] = 5;
-		device.Tips ["tip_reaction"] = 2;
-		foreach (string border in new[] { "border_noreaction", "border_lastelement", "border_duplicate" }) {
-			device.BorderEnds [border] = DateTime.UtcNow.AddSeconds (border == "border_lastelement" ? 7200 : 0);
-		}
-		StandIns.Game.Devices [SystemInfo.deviceUniqueIdentifier] = device;
 		EnterNation (507);
-		Assert.Equal (new[] { 7, 5, 2 }, new[] { Balance ("tip.element.item"), Balance ("tip.group.item"), Balance ("tip.combination.item") });
-		Assert.InRange (GameData.Instance.BordersEnabledTimeLeft ("dthd.border.lastelementnew").TotalSeconds, 7100, 7200);
-		Assert.False (GameData.Instance.BordersIsEnabled ("dthd.border.duplicatenew"));
-		GameData.Instance.SetTutorialCompleted ();
-		Wait (4);
-		Assert.Equal (new[] { "tutorialCompleted" }, device.Events.ToArray ());
-
-		StandIns.Online = false;
 		Do ("click " + Menu + "Button Headphone");
-		Assert.Equal ("5", Count ("Button Tip Group"));
 		Do ("click " + Tips + "Button Tip Group/Panel/Button Main");
 		Wait (2);
-		Assert.Equal (4, Balance ("tip.group.item"));
+		Start ();
+		EnterNation (507);
+		Assert.Equal (9, Balance ("tip.group.item"));
+
+		Do ("net off");
+		Do ("click " + Menu + "Button Headphone");
+		Do ("click " + Tips + "Button Tip Group/Panel/Button Main");
+		Wait (2);
+		Assert.Equal (8, Balance ("tip.group.item"));
 		Assert.Contains ("\"type\":\"tip.group.item\"", PlayerPrefs.GetString ("offline_events", ""));
-		Assert.Equal (5, device.Tips ["tip_group"]);
-		StandIns.Online = true;
+		Do ("net on");
 		Wait (80);
-		Assert.Equal (5, device.Tips ["tip_group"]);
+		Assert.Equal (9, Device ().Tips ["tip_group"]);
 		Wait (10);
 		Assert.Equal ("", PlayerPrefs.GetString ("offline_events", ""));
-		Assert.Equal (4, device.Tips ["tip_group"]);
-		Assert.Equal (new[] { "tutorialCompleted", "tip.group.item" }, device.Events.ToArray ());
-		Assert.Equal (4, Balance ("tip.group.item"));
+		Assert.Equal (8, Device ().Tips ["tip_group"]);
+		Assert.Equal (8, Balance ("tip.group.item"));
 	}
 
 	[Fact]

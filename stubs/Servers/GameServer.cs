@@ -1,8 +1,10 @@
 // Stand-in for the game's Parse server (api.parse.com/1/functions: authorize, event, *_validate):
 // keeps each device's tip balances, border end times and events, and checks purchase receipts.
+// Its store outlives the app: GameServer.json in the data folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -43,6 +45,31 @@ namespace Servers
 		// Devices by id (SystemInfo.deviceUniqueIdentifier).
 		public readonly Dictionary<string, Device> Devices = new Dictionary<string, Device> ();
 		private readonly HashSet<string> orders = new HashSet<string> ();
+
+		private class Store
+		{
+			public Dictionary<string, Device> Devices;
+			public HashSet<string> Orders;
+		}
+
+		private static readonly JsonSerializerOptions storeFormat = new JsonSerializerOptions {
+			IncludeFields = true,
+			PreferredObjectCreationHandling = System.Text.Json.Serialization.JsonObjectCreationHandling.Populate
+		};
+
+		private static string StoreFile {
+			get { return Path.Combine (Application.persistentDataPath, "GameServer.json"); }
+		}
+
+		// Reads the store the server kept before.
+		public GameServer ()
+		{
+			if (File.Exists (StoreFile)) {
+				Store store = JsonSerializer.Deserialize<Store> (File.ReadAllText (StoreFile), storeFormat);
+				Devices = store.Devices;
+				orders = store.Orders;
+			}
+		}
 
 		// The store's signature of a purchase (the stand-in billing signs with it, the server checks it).
 		internal static string Signature (string purchaseData)
@@ -119,6 +146,7 @@ namespace Servers
 			if (!ok) {
 				return Json (200, new { result = false });
 			}
+			File.WriteAllText (StoreFile, JsonSerializer.Serialize (new Store { Devices = Devices, Orders = orders }, storeFormat));
 			Dictionary<string, int> result = new Dictionary<string, int> (device.Tips);
 			foreach (string b in borders) {
 				result [b] = device.SecondsLeft (b);

@@ -133,7 +133,7 @@ namespace UnityEngine
 		}
 
 		public static NetworkReachability internetReachability {
-			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+			get { return Servers.StandIns.Online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
 		}
 
 		public static string persistentDataPath {

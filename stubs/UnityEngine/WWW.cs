@@ -1,12 +1,10 @@
 // Stand-in for UnityEngine.WWW, WWWForm and Caching. file:// reads the file; http(s):// goes to the
-// in-process stand-in server registered for the host name (StandInServers), else to the real
-// network. A request finishes on the stand-in clock.
+// in-process stand-in server registered for the host name (StandInServers); another host is
+// unreachable. A request finishes on the stand-in clock.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -14,7 +12,6 @@ namespace UnityEngine
 	{
 		private const float Latency = 0.2f;
 		private readonly float startTime;
-		private Task<StandInResponse> network;
 		private StandInResponse response;
 		private string cacheFile;
 		private bool finished;
@@ -75,32 +72,12 @@ namespace UnityEngine
 				}
 				return;
 			}
-			network = RealNetwork (request);
-		}
-
-		private static async Task<StandInResponse> RealNetwork (StandInRequest request)
-		{
-			using (HttpClient client = new HttpClient ()) {
-				client.Timeout = TimeSpan.FromSeconds (10);
-				HttpRequestMessage m = new HttpRequestMessage (request.Body == null ? HttpMethod.Get : HttpMethod.Post, request.Url);
-				if (request.Body != null) {
-					m.Content = new ByteArrayContent (request.Body);
-				}
-				try {
-					HttpResponseMessage r = await client.SendAsync (m);
-					return new StandInResponse ((int)r.StatusCode, await r.Content.ReadAsByteArrayAsync ());
-				} catch (Exception e) {
-					return new StandInResponse (0, new byte[0], e.GetBaseException ().Message);
-				}
-			}
+			response = new StandInResponse (0, new byte[0], "Could not resolve host: " + request.Host);
 		}
 
 		public bool isDone {
 			get {
 				if (!finished) {
-					if (network != null && network.IsCompleted) {
-						response = network.Result;
-					}
 					finished = response != null && Time.time >= startTime + Latency - 0.0001f;
 					if (finished && cacheFile != null && error == null && !File.Exists (cacheFile)) {
 						File.WriteAllBytes (cacheFile, response.Body);
