@@ -94,7 +94,7 @@ public class TutorialController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The start reaction counts as done once the USSR nation has more than 4 rich elements.
+	/// The start reaction counts as done once the USSR nation has more than 4 opened elements.
 	/// </summary>
 	bool startReactionIsCompleted() {
 		return GameData.Instance.USSR.GetElementsCount(onlyOpened: true) > 4; 

@@ -102,6 +102,12 @@ public abstract class GameTest : IDisposable
 		return ((GameScreenController)SceneController.Instance.ActiveScreenController).GameHolder;
 	}
 
+	// The screen the game shows now, if it is a T.
+	protected static T Active<T> () where T : class
+	{
+		return SceneController.Instance.ActiveScreenController as T;
+	}
+
 	protected static string At (Component c)
 	{
 		Vector3 p = Camera.main.WorldToScreenPoint (c.transform.position);

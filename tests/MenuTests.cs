@@ -12,11 +12,6 @@ public class MenuTests : GameTest
 	private const string Menu = "Canvas/MainScreen(Clone)/Menu/";
 	private const string Nations = "Canvas/NationsScreen(Clone)/Panel/Panel/Content/";
 
-	private static T Active<T> () where T : class
-	{
-		return SceneController.Instance.ActiveScreenController as T;
-	}
-
 	[Fact]
 	public void MainMenuPreloadsSignsInAndOpensItsScreens ()
 	{

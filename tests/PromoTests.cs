@@ -73,7 +73,9 @@ public class PromoTests : GameTest
 		Wait (3);
 		const string plugin = "Canvas/Plugin(Clone)/";
 		Assert.Contains (plugin + "Right/ScrollView/Content/BannerItem(Clone)/Title  \"Puzzle Rails: build a railway\"", Screen ());
+		PromoScrollRectSnap carousel = GameObject.Find (plugin + "Right/ScrollView").GetComponent<PromoScrollRectSnap> ();
 		Do ("click " + plugin + "Right/ArrowRight");
+		Assert.Equal (2, carousel.GetCurrentPage ());
 		Do ("click " + plugin + "Right/ScrollView/Content/BannerItem(Clone)");
 		Assert.Contains ("http://store.example/apps/puzzle", Engine.OpenedURLs);
 		Do ("click " + plugin + "Play");

@@ -15,11 +15,6 @@ public class ScreensTests : GameTest
 	private const string History = Glossary + "Main/HistoryPanel/ScrollPanel";
 	private const string Dialog = "Canvas/Element Dialog(Clone)/Panel/";
 
-	private static T Active<T> () where T : class
-	{
-		return SceneController.Instance.ActiveScreenController as T;
-	}
-
 	// The rows a panel holds, "|" between them: each object's name, then its texts when asked.
 	private static string Rows (string panel, bool texts)
 	{

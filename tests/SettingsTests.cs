@@ -1,6 +1,4 @@
-using ru.cyvomex.tanks.audio;
 using ru.cyvomex.tanks.controller.screen;
-using ru.cyvomex.tanks.datahelpers;
 using ru.cyvomex.tanks.utils;
 using Servers;
 using SmartLocalization;
@@ -95,15 +93,15 @@ public class SettingsTests : GameTest
 	public void MusicAndSoundPlayOnlyWhenOn ()
 	{
 		Wait (3);
-		Assert.True (GameObject.Find ("AudioFxMusic").GetComponent<AudioSource> ().isPlaying);
-		Do ("click Canvas/MainScreen(Clone)/Menu/Play");
-		Assert.Contains ("/AudioFxSound  playing menu_click", Screen ());
-		GameSetting.Instance.IsMusic = false;
-		GameSetting.Instance.IsSound = false;
-		Start ();
-		Wait (3);
-		Assert.False (GameObject.Find ("AudioFxMusic").GetComponent<AudioSource> ().isPlaying);
+		Do ("click Canvas/MainScreen(Clone)/Menu/Preferences");
+		Do ("click " + Settings + "SideOptions/Options/Sound");
+		Do ("click " + Settings + "SideOptions/Options/Music");
+		Do ("click " + Settings + "Close");
+		Wait (1);
 		Do ("click Canvas/MainScreen(Clone)/Menu/Play");
 		Assert.DoesNotContain ("/AudioFxSound  playing", Screen ());
+		Start ();
+		Wait (3);
+		Assert.DoesNotContain ("/AudioFxMusic  playing", Screen ());
 	}
 }

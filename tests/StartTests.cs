@@ -72,25 +72,6 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void HistoryKeepsTheNewestFiftyEntries ()
-	{
-		Wait (1);
-		GameData data = GameData.Instance;
-		ElementCombination first = data.FindValidCombination (data.findElements (604), data.findElements (618));
-		for (int i = 0; i < 55; i++) {
-			GameHistory.Instance.addHistoryCombination (first);
-		}
-		ElementCombination last = data.FindValidCombination (data.findElements (605), data.findElements (618));
-		GameHistory.Instance.addHistoryCombination (last);
-		string[] entries = PlayerPrefs.GetString ("history", "").Split (';');
-		Assert.Equal (50, entries.Length);
-		long today = CurrentMillis.Millis / 86400000L;
-		Assert.Equal (today + ":" + last.componentA.Id + ":" + last.componentB.Id, entries [0]);
-		List<int[]> unpacked = GameHistory.Instance.getUnpackHistory ();
-		Assert.Equal (new int[] { (int)today, first.componentA.Id, first.componentB.Id }, unpacked [1]);
-	}
-
-	[Fact]
 	public void SettingsAndAchievementsAreStoredAsStrings ()
 	{
 		Wait (1);

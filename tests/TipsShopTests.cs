@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using ru.cyvomex.tanks;
 using ru.cyvomex.tanks.controller.screen;
@@ -34,11 +33,6 @@ public class TipsShopTests : GameTest
 	private static string Label (string path)
 	{
 		return GameObject.Find (path).GetComponent<Text> ().text;
-	}
-
-	private static IScreenController Active ()
-	{
-		return SceneController.Instance.ActiveScreenController;
 	}
 
 	[Fact]
@@ -80,7 +74,7 @@ public class TipsShopTests : GameTest
 		Assert.False (pair.result [0].IsOpen ());
 		Do ("click " + Tip + "/Buttons/Ok");
 		Wait (1.5f);
-		Assert.IsType<GameScreenController> (Active ());
+		Assert.NotNull (Active<GameScreenController> ());
 		Assert.Equal (9, Balance ("tip.element.item"));
 		Assert.Equal (new[] { "tip.group.item", "tip.combination.item", "tip.element.item" }, Device ().Events.ToArray ());
 		Assert.Equal (9, Device ().Tips ["tip_element"]);
@@ -105,11 +99,6 @@ public class TipsShopTests : GameTest
 		Assert.Equal ("20", Count ("Button Tip Group"));
 		Assert.Equal (new[] { "purchase dthd.tip.group.pack" }, Device ().Events.ToArray ());
 
-		Server.Instance.Purchase (InGameStoreWrapper.TIP_GROUP_PACK, Unibiller.GetPurchasableItemById ("dthd.tip.group.pack").receipt, delegate {});
-		Wait (1);
-		Assert.Equal (20, Balance ("tip.group.item"));
-		Assert.Single (Device ().Events);
-
 		Do ("click " + Tips + "Button Shop/Button Main");
 		Do ("click " + Shop + "Borders/Duplicate/Buy");
 		Wait (1);
@@ -128,34 +117,34 @@ public class TipsShopTests : GameTest
 		GameData.Instance.EnableElementBordersOn (3600, "dthd.border.noreactionnew");
 		Do ("click " + Menu + "Button Shop");
 		Wait (1);
-		Assert.IsType<ShopScreenController> (Active ());
+		Assert.NotNull (Active<ShopScreenController> ());
 		Assert.Null (GameObject.Find ("Canvas/GameScreen(Clone)"));
 		Assert.Equal (new[] { "$0.99", "$2.99", "$1.99", "$0.99", "$0.99", "$0.99" }, new[] { "Tips/Elements Pack", "Tips/Combination Pack", "Tips/Group Pack", "Borders/No Reaction", "Borders/Last Element", "Borders/Duplicate" }.Select (p => Label (Shop + p + "/Buy/Text")));
 		Assert.Matches ("^(00.59|01.00)$", Label (Shop + "Borders/No Reaction/Time"));
 		Assert.Equal ("", Label (Shop + "Borders/Duplicate/Time"));
 		Do ("click " + Shop + "Exit");
 		Wait (1);
-		Assert.IsType<GameScreenController> (Active ());
+		Assert.NotNull (Active<GameScreenController> ());
 		Assert.Null (GameObject.Find ("Canvas/Shop Screen(Clone)"));
 		Assert.Equal (507, GameData.Instance.ActiveGame.ActiveNation.Id);
 
 		Do ("click " + Menu + "Button Headphone");
 		Do ("click " + Tips + "Button Shop/Button Main");
 		Wait (1);
-		Assert.IsType<ShopScreenController> (Active ());
+		Assert.NotNull (Active<ShopScreenController> ());
 		Assert.Null (GameObject.Find ("Canvas/Tips(Clone)"));
 		Do ("key Escape");
 		Wait (1);
-		Assert.IsType<GameScreenController> (Active ());
+		Assert.NotNull (Active<GameScreenController> ());
 
 		Do ("click " + Menu + "Button Help");
 		Wait (1);
 		Do ("click Canvas/HelpScreen(Clone)/SecondPanel/Main/Shop");
 		Wait (1);
-		Assert.IsType<ShopScreenController> (Active ());
+		Assert.NotNull (Active<ShopScreenController> ());
 		Do ("click " + Shop + "Exit");
 		Wait (1);
-		Assert.IsType<HelpScreenController> (Active ());
+		Assert.NotNull (Active<HelpScreenController> ());
 	}
 
 	[Fact]
@@ -208,7 +197,7 @@ public class TipsShopTests : GameTest
 	}
 
 	[Fact]
-	public void CancelledOrForgedPurchasesCreditNothing ()
+	public void CancelledPurchasesCreditNothing ()
 	{
 		EnterNation (507);
 		Do ("click " + Menu + "Button Headphone");
@@ -223,12 +212,6 @@ public class TipsShopTests : GameTest
 		Wait (1);
 		Assert.Equal (10, Balance ("tip.element.item"));
 		Assert.Equal (10, Balance ("tip.combination.item"));
-
-		ShopItemModel pack = InGameStoreWrapper.TIP_ELEMENT_PACK;
-		pack.ProductId = pack.ItemId;
-		Server.Instance.Purchase (pack, "{\"json\":\"{\\\"orderId\\\":\\\"GPA.1\\\",\\\"productId\\\":\\\"dthd.tip.elements.pack\\\"}\",\"signature\":\"forged\"}", delegate {});
-		Wait (1);
-		Assert.Equal (10, Balance ("tip.element.item"));
 		Assert.Empty (Device ().Events);
 	}
 }

@@ -96,10 +96,7 @@ namespace Twitter
 				return null;
 			}
 			Dictionary<string, string> fields = new Dictionary<string, string> ();
-			foreach (string pair in www.text.Split ('&')) {
-				string[] kv = pair.Split ('=');
-				fields [kv [0]] = kv.Length > 1 ? Uri.UnescapeDataString (kv [1]) : "";
-			}
+			StandInRequest.Parse (www.text, fields);
 			return fields;
 		}
 	}

@@ -16,12 +16,7 @@ public class UniWebViewMessage
 		int q = rest.IndexOf ('?');
 		path = q < 0 ? rest : rest.Substring (0, q);
 		if (q >= 0) {
-			foreach (string pair in rest.Substring (q + 1).Split ('&')) {
-				int eq = pair.IndexOf ('=');
-				if (eq > 0) {
-					args [Uri.UnescapeDataString (pair.Substring (0, eq))] = Uri.UnescapeDataString (pair.Substring (eq + 1));
-				}
-			}
+			StandInRequest.Parse (rest.Substring (q + 1), args);
 		}
 	}
 }

@@ -84,7 +84,7 @@ namespace UnityEngine
 	{
 		public Coroutine StartCoroutine (IEnumerator routine)
 		{
-			return Engine.StartCoroutine (this, routine, null);
+			return Engine.StartCoroutine (this, routine);
 		}
 
 		public Coroutine StartCoroutine (string methodName)
@@ -94,7 +94,7 @@ namespace UnityEngine
 				Debug.LogError ("Coroutine '" + methodName + "' couldn't be started");
 				return null;
 			}
-			return Engine.StartCoroutine (this, (IEnumerator)m.Invoke (this, null), methodName);
+			return Engine.StartCoroutine (this, (IEnumerator)m.Invoke (this, null));
 		}
 
 		public void StopCoroutine (Coroutine routine)

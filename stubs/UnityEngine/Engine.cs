@@ -377,7 +377,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine (MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine (MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) {
 				return null;
@@ -388,8 +388,6 @@ namespace UnityEngine
 			}
 			Coroutine c = new Coroutine ();
 			c.owner = owner;
-			c.root = routine;
-			c.methodName = methodName;
 			c.stack.Push (routine);
 			coroutines.Add (c);
 			Advance (c);
@@ -520,7 +518,7 @@ namespace UnityEngine
 			}
 			object result = SafeInvoke (m, b, null);
 			if (result is IEnumerator && b.gameObject.activeInHierarchy) {
-				StartCoroutine (b, (IEnumerator)result, null);
+				StartCoroutine (b, (IEnumerator)result);
 			}
 		}
 
@@ -580,8 +578,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator> ();
 		internal bool done;
 		internal bool stopped;

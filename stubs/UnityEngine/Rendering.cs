@@ -180,11 +180,6 @@ namespace UnityEngine
 			return result;
 		}
 
-		public static Collider2D OverlapPoint (Vector2 point)
-		{
-			return OverlapPoint (point, -1);
-		}
-
 		public static Collider2D OverlapPoint (Vector2 point, int layerMask)
 		{
 			RaycastHit2D[] hits = RaycastAll (point, Vector2.zero, 0, layerMask);

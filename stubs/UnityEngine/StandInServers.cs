@@ -41,7 +41,8 @@ namespace UnityEngine
 			}
 		}
 
-		private static void Parse (string text, Dictionary<string, string> into)
+		// The fields of an "a=1&b=2" query, form or answer.
+		public static void Parse (string text, Dictionary<string, string> into)
 		{
 			foreach (string pair in text.Split ('&')) {
 				if (pair.Length == 0) {

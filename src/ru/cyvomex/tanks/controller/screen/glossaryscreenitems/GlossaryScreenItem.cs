@@ -355,8 +355,8 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 
 					char charElement = element.Caption[0];
 					if(lazyLoadLastChar != charElement){					
-						// createAndChar sets lazyLoadLastChar, as in the other branches; set here
-						// first, it added a stray closing border before the first header.
+						// createAndChar closes the previous letter's section and sets
+						// lazyLoadLastChar.
 						this.createAndChar(charElement,lazyLoadCountElements == 0);
 					}
 					this.createAndElements(charElement,element,false);
@@ -457,7 +457,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 					activeGame.SelectedRightGroup = element.Group;
 				}
 				else {
-					// Through SetActiveGroup, so the replaced group's selected element goes too.
+					// SetActiveGroup also drops the replaced group's selected element.
 					activeGame.SetActiveGroup(RegionSide.Left, element.Group);
 				}
 				SceneController.Instance.ShowGameScreen(null);
