@@ -17,7 +17,7 @@ public class AssetBundleLoader {
 	public IEnumerator LoadBundleByList(List<string> urls) {
 		foreach(string url in urls) {
 			IEnumerator actionEnumerator = LoadBundle(url);
-			yield return actionEnumerator.MoveNext();
+			yield return actionEnumerator;
 		}
 	}
 

@@ -263,8 +263,8 @@ public class DialogCreateNewElementHD : MonoBehaviour, IDialogController, IHardB
         this.m_elementA = FactoryEntity.GetUnknownElement(this.transform);
         this.m_elementB = FactoryEntity.GetUnknownElement(this.transform);
 
-        m_elementA.transform.position = this.m_containerElementA.localPosition;
-        m_elementB.transform.position = this.m_containerElementB.localPosition;
+        m_elementA.transform.localPosition = this.m_containerElementA.localPosition;
+        m_elementB.transform.localPosition = this.m_containerElementB.localPosition;
     }
 
     private void UpdateButtons()

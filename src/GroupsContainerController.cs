@@ -106,7 +106,7 @@ public class GroupsContainerController : MonoBehaviour
     public void DeactivateGroup(System.Action callback = null)
     {
     	// The other groups come back only after the active one has finished returning to normal,
-    	// via its state-change callback.
+    	// via its state-change callback, which then calls the caller's callback.
     	ActiveGroupController.ChangeState(GroupElementState.visibleNormal, () =>
 		{
             foreach (GroupElementController groupController in Groups) 
@@ -117,6 +117,8 @@ public class GroupsContainerController : MonoBehaviour
                     groupController.MakeVisible();
                 }
             }
+            if (callback != null)
+                callback();
         });
 
         ActiveGroupController.MakeVisible();
@@ -249,7 +251,9 @@ public class GroupsContainerController : MonoBehaviour
     /// </summary>
     public void Hide()
     {
-        this.GroupBackArrow.Hide();
+        // The arrow is found by AlignElements, so a region hidden before its first show has none.
+        if (this.GroupBackArrow != null)
+            this.GroupBackArrow.Hide();
 
         foreach (GroupElementController elementGroup in Groups)
         {

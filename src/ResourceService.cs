@@ -9,6 +9,7 @@ public class ResourceService {
         WWW download = WWW.LoadFromCacheOrDownload(link, version);
 
         yield return download;
+        download.Dispose();
     }
 
 	// Use this for initialization

@@ -196,13 +196,14 @@ public class SceneController : MonoBehaviour, IMouseControl, ITouchControl
 		Invoke ("screenChanged", 0.2f);
 	}
 
-	IEnumerator showScreenDelayed (float delay)
+	IEnumerator showScreenDelayed (IScreenController screen, float delay)
 	{
 		yield return new WaitForSeconds (delay);
 
-		// Shows whatever screen is active when the delay ends, not necessarily the game screen
-		// this call created.
-		ActiveScreenController.Show ();
+		// A screen left before the delay ends is not shown.
+		if (ActiveScreenController == screen) {
+			screen.Show ();
+		}
 	}
 
 	//game state...
@@ -227,7 +228,7 @@ public class SceneController : MonoBehaviour, IMouseControl, ITouchControl
 		
 		// The game screen is shown 0.4 s later, after the old screen's fade; screenChanged waits
 		// 0.55 s so it fires after that.
-		StartCoroutine (showScreenDelayed (0.4f));
+		StartCoroutine (showScreenDelayed (gameScreenController, 0.4f));
 		Invoke ("screenChanged", 0.55f);
 	}
 

@@ -192,7 +192,11 @@ public class Server : MonoBehaviour {
 		form.AddField ("tip_group", ShopInventoryWrapper.GetItemBalance("tip.group.item"));
 		form.AddField ("tip_reaction", ShopInventoryWrapper.GetItemBalance("tip.combination.item"));
 		form.AddField ("time", getCurrentTimestamp().ToString());
-		form.AddField ("events", WWW.EscapeURL(getCurrentOfflineEvents().ToString()));
+		// The events sent leave the store now: events saved while this request runs stay for the
+		// next one, and a second authorize does not send these again. A failure puts them back.
+		JSONObject events = getCurrentOfflineEvents();
+		resetOffliveEvents();
+		form.AddField ("events", WWW.EscapeURL(events.ToString()));
 		form.AddField ("is_new_device", ru.cyvomex.tanks.datahelpers.GameData.Instance.TutorialIsEnabled() ? "1" : "0");
 		form.AddField ("hd", "1");
 		form.AddField ("store", Unibiller.BillingPlatform.ToString());
@@ -204,11 +208,12 @@ public class Server : MonoBehaviour {
 		StartCoroutine(makeRequest("/authorize", form, delegate(JSONObject dataObj) {
 			
 			if (!dataObj.HasField ("result") || dataObj.GetField("result").IsBool) {
+				foreach (JSONObject e in events.list)
+					addOfflineEvents(e);
 				callback("Result field is false");
 				return;
 			}
 			
-			resetOffliveEvents();
 			processUserObj(dataObj.GetField("result"));
 			
 			callback(null);

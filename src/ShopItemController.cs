@@ -116,9 +116,11 @@ public class ShopItemController : MonoBehaviour {
 				
 				if(ts.TotalSeconds > 0)
 				{
-					string h 	= ts.Hours > 9 ?  		ts.Hours.ToString() 			: "0"+ts.Hours.ToString();
-					// Minutes are rounded up, so 1h 05m 30s reads "01:06"; hours ignore days.
-					float m_d 	= ts.Minutes+1;
+					// Minutes are rounded up, so 1h 05m 30s reads "01:06" and 1h 59m 30s "02:00"; hours
+					// ignore days.
+					TimeSpan up	= TimeSpan.FromMinutes((int)ts.TotalMinutes+1);
+					string h 	= up.Hours > 9 ?  		up.Hours.ToString() 			: "0"+up.Hours.ToString();
+					float m_d 	= up.Minutes;
 					string m 	= m_d > 9	? 			m_d.ToString() 			: "0"+m_d.ToString();
 					// The separator blinks, shown as a space in the upper half of each second.
 					string d 	= ts.Milliseconds > 500		? " " : ":";

@@ -86,11 +86,12 @@ public class TipElementResult : MonoBehaviour, IHardBtnBack {
 	}
 	
 	/// <summary>
-	/// Only the close button is destroyed here; the popup object itself is left in place.
+	/// Destroys the close button, which lives under the Canvas, and the popup itself.
 	/// </summary>
 	public void HideThenDestroy () {
 		
 		Destroy (closeBtn);
+		Destroy (gameObject);
 	}
 	
 	public void onHardBtnBack () {

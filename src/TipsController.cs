@@ -198,8 +198,8 @@ public class TipsController : MonoBehaviour {
         MATHelpers.UseTip("Show Groups");
 
         var game = GameData.Instance.ActiveGame;
-        game.SelectedLeftGroup = combination.componentA.Group;
-        game.SelectedRightGroup = combination.componentB.Group;
+        game.SetActiveGroup(RegionSide.Left, combination.componentA.Group);
+        game.SetActiveGroup(RegionSide.Right, combination.componentB.Group);
 
         var gameScreen = (GameScreenController) SceneController.Instance.ActiveScreenController;
         // Shows the game field with the two hinted groups already selected; no callback is needed
@@ -247,8 +247,8 @@ public class TipsController : MonoBehaviour {
         gameScreen.HideUI();
 
         var game = GameData.Instance.ActiveGame;
-        game.SelectedLeftGroup = combination.componentA.Group;
-        game.SelectedRightGroup = combination.componentB.Group;
+        game.SetActiveGroup(RegionSide.Left, combination.componentA.Group);
+        game.SetActiveGroup(RegionSide.Right, combination.componentB.Group);
 
 
         // The elements are looked up in the callback because their controllers exist only after
@@ -301,8 +301,8 @@ public class TipsController : MonoBehaviour {
 
         gameScreen.Hide();
 
-        // Only the first result element is revealed, even when the combination produces several.
-        var resultStruct = new ResultStruct(new[] { new EventStruct(combination.componentA, Vector3.zero), new EventStruct(combination.componentB, Vector3.zero) }, new List<Element> { combination.result[0] });
+        // Only the first unopened result is revealed, even when the combination produces several.
+        var resultStruct = new ResultStruct(new[] { new EventStruct(combination.componentA, Vector3.zero), new EventStruct(combination.componentB, Vector3.zero) }, new List<Element> { combination.result.Find(e => !e.IsOpen()) });
         var dialog = DialogCreateNewElementHD.ShowTip(resultStruct, SceneController.Instance.Canvas.transform);
 
         // Clearing the active screen before ShowGameScreen makes the game screen be rebuilt when

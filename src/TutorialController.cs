@@ -436,9 +436,8 @@ public class TutorialController : MonoBehaviour {
 	
 	private Vector2 findCenterGroup(RegionSide side, long idGroup) {
 		RegionController region = null;
-		// The leading slash makes FindChild search for a root object named GameHolder rather than
-		// a child of this transform.
-		foreach(Transform child in this.transform.FindChild("/GameHolder")) {
+		// GameHolder is a scene root object, not a child of this transform.
+		foreach(Transform child in GameObject.Find("GameHolder").transform) {
 			RegionController cntrl = child.GetComponent<RegionController>();
 			if(cntrl == null) { continue; }
 			if(cntrl.Side != side) { continue; }

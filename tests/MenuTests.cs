@@ -124,6 +124,15 @@ public class MenuTests : GameTest
 		Wait (3);
 		Do ("click " + Menu + "Play");
 		Do ("click " + Nations + "Nation 507");
+		while (Active<GameScreenController> () == null) {
+			Wait (0.05f);
+		}
+		// Back before the new game screen has shown its panels.
+		Do ("key Escape");
+		Wait (1);
+		Assert.NotNull (Active<NationsScreenController> ());
+		Assert.Null (GameObject.Find ("Canvas/GameScreen(Clone)"));
+		Do ("click " + Nations + "Nation 507");
 		Wait (2);
 		GameHolderController holder = Active<GameScreenController> ().GameHolder;
 		foreach (RegionController region in new RegionController[] { holder.LeftRegion, holder.RightRegion }) {

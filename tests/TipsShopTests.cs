@@ -44,10 +44,15 @@ public class TipsShopTests : GameTest
 		Assert.Equal (new[] { "10", "10", "10" }, new[] { Count ("Button Tip Element"), Count ("Button Tip Combination"), Count ("Button Tip Group") });
 		Assert.Equal ("Show Groups", Label (Tips + "Button Tip Group/Panel/Button Main/Caption"));
 
+		// A selection in the left group that the tip replaces is dropped with it.
+		OpenGroups (holder, 617, 603);
+		Tap (Tile (holder.LeftRegion, 618));
+		ActiveGame game = GameData.Instance.ActiveGame;
+		Assert.Equal (618, game.SelectedLeftElement.Id);
 		Do ("click " + Tips + "Button Tip Group/Panel/Button Main");
 		Wait (2);
-		ActiveGame game = GameData.Instance.ActiveGame;
 		Assert.Equal (new[] { 603, 617 }, new[] { game.SelectedLeftGroup.Id, game.SelectedRightGroup.Id });
+		Assert.Null (game.SelectedLeftElement);
 		Assert.NotNull (Tile (holder.LeftRegion, 604));
 		Assert.NotNull (Tile (holder.RightRegion, 618));
 		Assert.Null (GameObject.Find ("Canvas/Tips(Clone)"));
@@ -78,6 +83,26 @@ public class TipsShopTests : GameTest
 		Assert.Equal (9, Balance ("tip.element.item"));
 		Assert.Equal (new[] { "tip.group.item", "tip.combination.item", "tip.element.item" }, Device ().Events.ToArray ());
 		Assert.Equal (9, Device ().Tips ["tip_element"]);
+	}
+
+	[Fact]
+	public void AnElementTipShowsAResultNotYetOpened ()
+	{
+		EnterNation (507);
+		// Armour plate is the one element left: Steel with Factory makes Track, already open, and it.
+		foreach (GroupElements group in GameData.Instance.USSR.Groups.Values) {
+			Opened (group.Elements.FindAll (e => e.Id != 640).ConvertAll (e => e.Id).ToArray ());
+		}
+		// The tip picks one of the two pairs that make it at random.
+		for (int i = 0; i < 6; i++) {
+			Do ("click " + Menu + "Button Headphone");
+			Do ("click " + Tips + "Button Tip Element/Panel/Button Main");
+			string[] shown = GameObject.Find (Tip).GetComponentsInChildren<Text> ().Select (t => t.text).ToArray ();
+			Assert.Contains ("Armour plate", shown);
+			Assert.DoesNotContain ("Track", shown);
+			Do ("click " + Tip + "/Buttons/Ok");
+			Wait (1.5f);
+		}
 	}
 
 	[Fact]
@@ -167,10 +192,16 @@ public class TipsShopTests : GameTest
 		Do ("net on");
 		Wait (80);
 		Assert.Equal (9, Device ().Tips ["tip_group"]);
-		Wait (10);
+		// A tip used while the queued one is on its way: each is counted once.
+		Do ("click " + Menu + "Button Headphone");
+		while (!Server.Instance.HasInternetConnection) {
+			Wait (0.05f);
+		}
+		Do ("click " + Tips + "Button Tip Group/Panel/Button Main");
+		Wait (5);
 		Assert.Equal ("", PlayerPrefs.GetString ("offline_events", ""));
-		Assert.Equal (8, Device ().Tips ["tip_group"]);
-		Assert.Equal (8, Balance ("tip.group.item"));
+		Assert.Equal (7, Device ().Tips ["tip_group"]);
+		Assert.Equal (7, Balance ("tip.group.item"));
 	}
 
 	[Fact]

@@ -100,6 +100,7 @@ namespace ru.cyvomex.tanks.datahelpers {
                 if (jsonNation == null || jsonNation.IsNull) {
                     Nation = null;
                     Debug.LogError ("Not found nation for group id=" + Id);
+                    continue;
                 } else {
                     int idNation = (int)jsonNation.n;
                     // Groups whose nation was skipped above are dropped without a log.
@@ -120,6 +121,7 @@ namespace ru.cyvomex.tanks.datahelpers {
                 if (jsonGroup == null || jsonGroup.IsNull) {
                     Group = null;
                     Debug.LogError ("Not found group for element id=" + Id);
+                    continue;
                 } else {
                     Group = findGroupElements((int)jsonGroup.n);
                     // Elements whose group was not loaded are dropped without a log.
@@ -135,6 +137,10 @@ namespace ru.cyvomex.tanks.datahelpers {
             foreach (JSONObject node in json.GetField("recipes").list){
                 Element elementA = findElements((int)node.GetField("a").n);
                 Element elementB = findElements((int)node.GetField("b").n);
+                // A recipe with an element of a skipped nation is dropped.
+                if (elementA == null || elementB == null) {
+                    continue;
+                }
                 ElementCombination elementCombination = new ElementCombination(elementA, elementB);
                 Element eResult;
                 foreach (JSONObject jsonResult in node.GetField("results").list) {
