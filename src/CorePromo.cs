@@ -195,13 +195,13 @@ public class CorePromo {
 
 
 	/// <summary>
-	/// A second Init destroys only the old controller component, not its GameObject.
+	/// A second Init destroys the old promo object before a new one is made.
 	/// </summary>
 	private void CreateBehaviour() {
 
 		if (m_behaviour != null) {
 
-			UnityEngine.Object.Destroy(m_behaviour);
+			UnityEngine.Object.Destroy(m_behaviour.gameObject);
 		}
 		
 		UnityEngine.Object promo_prefab = Resources.Load(GetRootPath() + "Promo");
@@ -213,17 +213,16 @@ public class CorePromo {
 	}
 
 	/// <summary>
-	/// The indexer throws for a type that was disabled at Init, so Start cannot create a banner
-	/// that was never registered.
+	/// A type that was disabled at Init has no controller; Start sets one up and starts it, and
+	/// other actions do nothing.
 	/// </summary>
 	public void Trigger(CorePromoActions action, PromoTypeController controllerType) {
 
         CheckDefineDelegate();
 
 		// Reload Cotroller if is null
-		IPromoController ctrl = m_ctrls[controllerType];
-		// The setup replaces the map entry, but the local ctrl stays null, so the requested action
-		// is skipped on this call.
+		IPromoController ctrl;
+		m_ctrls.TryGetValue(controllerType, out ctrl);
 		if (CorePromoActions.Start == action && ctrl == null) {
 
             if (controllerType == PromoTypeController.Big) {
@@ -233,7 +232,7 @@ public class CorePromo {
             if (PromoTypeController.Small == controllerType) { 
                 SetupSmallBanner();
             }
-			
+			m_ctrls.TryGetValue(controllerType, out ctrl);
 		}
 		
 		

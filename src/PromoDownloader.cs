@@ -57,6 +57,7 @@ internal class PromoDownloader {
 			{
 				m_connection = true;
 			}
+		www.Dispose();
 	}
 
 

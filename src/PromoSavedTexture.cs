@@ -81,13 +81,16 @@ internal class PromoSavedTexture
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log("[Promo Saved Texture] LoadTextureFromFile failed " + www.error);
+            www.Dispose();
             yield break;
         }
         else
         {
-            if (!DetectErrorImage(www.texture))
+            Texture2D texture = www.texture;
+            www.Dispose();
+            if (!DetectErrorImage(texture))
             {
-                callback(www.texture);
+                callback(texture);
             }
             else
             {

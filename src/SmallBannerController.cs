@@ -96,7 +96,9 @@ internal class SmallBannerController : IPromoController
             {
                 handleCreateBanner.Invoke(m_current_banner);
                 yield return new WaitForSeconds(m_current_banner.GetIntervalM());
-                handleDestroyBanner.Invoke(m_current_banner);
+                // Stop has already destroyed the banner if it came during the wait.
+                if (m_started)
+                    handleDestroyBanner.Invoke(m_current_banner);
                 yield return new WaitForSeconds(m_current_banner.GetIntervalZ());
             }
         }

@@ -165,6 +165,10 @@ public class TwitterWebViewWrapper : MonoBehaviour {
     }
 
     private void onAuth(bool success, Twitter.RequestTokenResponse response) {
+        // Without a request token there is no sign-in page to open.
+        if (!success)
+            return;
+
         // Tokens are saved only when the exchange succeeds. onAuthSuccess is cleared after one
         // call, so it fires once per Auth.
         Twitter.AccessTokenCallback onAccessTokenReceived = (s, res) => {

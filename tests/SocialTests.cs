@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using ru.cyvomex.tanks.datahelpers;
 using Servers;
 using UnityEngine;
@@ -27,6 +29,15 @@ public class SocialTests : GameTest
 		OpenGroups (holder, 617, 603);
 		ShareFire (holder, "Facebook");
 		Assert.Empty (StandIns.Social.Posts);
+		// Offline, the Twitter sign-in gets no request token and stops there.
+		Do ("net off");
+		TextWriter output = Console.Out;
+		StringWriter log = new StringWriter ();
+		Console.SetOut (log);
+		ShareFire (holder, "Twitter");
+		Console.SetOut (output);
+		Do ("net on");
+		Assert.DoesNotContain ("Exception", log.ToString ());
 		SocialServer.SignInAllowed = true;
 		foreach (string network in new string[] { "Facebook", "Vkontakte", "Twitter" }) {
 			ShareFire (holder, network);
