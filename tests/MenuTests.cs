@@ -124,7 +124,7 @@ public class MenuTests : GameTest
 		Wait (3);
 		Do ("click " + Menu + "Play");
 		Do ("click " + Nations + "Nation 507");
-		while (Active<GameScreenController> () == null) {
+		for (int i = 0; i < 40 && Active<GameScreenController> () == null; i++) {
 			Wait (0.05f);
 		}
 		// Back before the new game screen has shown its panels.

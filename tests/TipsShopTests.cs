@@ -194,7 +194,7 @@ public class TipsShopTests : GameTest
 		Assert.Equal (9, Device ().Tips ["tip_group"]);
 		// A tip used while the queued one is on its way: each is counted once.
 		Do ("click " + Menu + "Button Headphone");
-		while (!Server.Instance.HasInternetConnection) {
+		for (int i = 0; i < 400 && !Server.Instance.HasInternetConnection; i++) {
 			Wait (0.05f);
 		}
 		Do ("click " + Tips + "Button Tip Group/Panel/Button Main");
