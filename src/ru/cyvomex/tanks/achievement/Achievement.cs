@@ -57,17 +57,17 @@ namespace ru.cyvomex.tanks.achievement
                     return false;
                 }
 
-                int num = 0;
-                foreach (KeyValuePair<int, GroupElements> keyValuePair in USSR.Groups)
+                int openedGroups = 0;
+                foreach (KeyValuePair<int, GroupElements> entry in USSR.Groups)
                 {
-                    GroupElements value = keyValuePair.Value;
-                    if (value.isOpened())
+                    GroupElements group = entry.Value;
+                    if (group.isOpened())
                     {
-                        num++;
+                        openedGroups++;
                     }
                 }
 
-                return num >= 8;
+                return openedGroups >= 8;
             }
             catch (System.Exception ex)
             {
@@ -104,21 +104,21 @@ namespace ru.cyvomex.tanks.achievement
         /// </summary>
         public static Achievement ACHIEVEMENT_4 = new Achievement(4, delegate(ElementCombination combination)
         {
-            int num = 0;
+            int openedElements = 0;
             Nation USSR = GameData.Instance.USSR;
-            foreach (KeyValuePair<int, GroupElements> keyValuePair in USSR.Groups)
+            foreach (KeyValuePair<int, GroupElements> entry in USSR.Groups)
             {
-                GroupElements value = keyValuePair.Value;
-                foreach (Element element in value.Elements)
+                GroupElements group = entry.Value;
+                foreach (Element element in group.Elements)
                 {
                     if (element.IsOpen())
                     {
-                        num++;
+                        openedElements++;
                     }
                 }
             }
 
-            return num >= 25;
+            return openedElements >= 25;
         });
 
         /// <summary>
@@ -143,21 +143,21 @@ namespace ru.cyvomex.tanks.achievement
         /// </summary>
         public static Achievement ACHIEVEMENT_6 = new Achievement(6, delegate(ElementCombination combination)
         {
-            int num = 0;
+            int openedElements = 0;
             Nation USSR = GameData.Instance.USSR;
-            foreach (KeyValuePair<int, GroupElements> keyValuePair in USSR.Groups)
+            foreach (KeyValuePair<int, GroupElements> entry in USSR.Groups)
             {
-                GroupElements value = keyValuePair.Value;
-                foreach (Element element in value.Elements)
+                GroupElements group = entry.Value;
+                foreach (Element element in group.Elements)
                 {
                     if (element.IsOpen())
                     {
-                        num++;
+                        openedElements++;
                     }
                 }
             }
 
-            return num >= 50;
+            return openedElements >= 50;
         });
 
         /// <summary>
@@ -188,9 +188,9 @@ namespace ru.cyvomex.tanks.achievement
             {
                 if (needElementsToAchievement7.Contains(element.Id))
                 {
-                    foreach (int num in needElementsToAchievement7)
+                    foreach (int elementId in needElementsToAchievement7)
                     {
-                        if (!GameData.Instance.findElements(num).IsOpen())
+                        if (!GameData.Instance.findElements(elementId).IsOpen())
                         {
                             return false;
                         }
@@ -216,9 +216,9 @@ namespace ru.cyvomex.tanks.achievement
             {
                 if (needElementsToAchievement8.Contains(element.Id))
                 {
-                    foreach (int num in needElementsToAchievement8)
+                    foreach (int elementId in needElementsToAchievement8)
                     {
-                        if (!GameData.Instance.findElements(num).IsOpen())
+                        if (!GameData.Instance.findElements(elementId).IsOpen())
                         {
                             return false;
                         }
@@ -244,9 +244,9 @@ namespace ru.cyvomex.tanks.achievement
             {
                 if (needElementsToAchievement9.Contains(element.Id))
                 {
-                    foreach (int num in needElementsToAchievement9)
+                    foreach (int elementId in needElementsToAchievement9)
                     {
-                        if (!GameData.Instance.findElements(num).IsOpen())
+                        if (!GameData.Instance.findElements(elementId).IsOpen())
                         {
                             return false;
                         }
@@ -272,9 +272,9 @@ namespace ru.cyvomex.tanks.achievement
             {
                 if (needElementsToAchievement10.Contains(element.Id))
                 {
-                    foreach (int num in needElementsToAchievement10)
+                    foreach (int elementId in needElementsToAchievement10)
                     {
-                        if (!GameData.Instance.findElements(num).IsOpen())
+                        if (!GameData.Instance.findElements(elementId).IsOpen())
                         {
                             return false;
                         }
@@ -309,9 +309,9 @@ namespace ru.cyvomex.tanks.achievement
             {
                 if (needElementsToAchievement11.Contains(element.Id))
                 {
-                    foreach (int num in needElementsToAchievement11)
+                    foreach (int elementId in needElementsToAchievement11)
                     {
-                        if (!GameData.Instance.findElements(num).IsOpen())
+                        if (!GameData.Instance.findElements(elementId).IsOpen())
                         {
                             return false;
                         }
@@ -338,10 +338,10 @@ namespace ru.cyvomex.tanks.achievement
                     return false;
                 }
 
-                foreach (KeyValuePair<int, GroupElements> keyValuePair in USSR.Groups)
+                foreach (KeyValuePair<int, GroupElements> entry in USSR.Groups)
                 {
-                    GroupElements value = keyValuePair.Value;
-                    foreach (Element element in value.Elements)
+                    GroupElements group = entry.Value;
+                    foreach (Element element in group.Elements)
                     {
                         if (!element.IsOpen())
                         {
