@@ -51,17 +51,17 @@ namespace ru.cyvomex.tanks.achievement
         {
             try
             {
-                HashSet<int> hashSet = new HashSet<int>();
-                string @string = PlayerPrefs.GetString(PLAYER_PREFS_KEY_OPEN_ACHIEVEMENT, string.Empty);
-                foreach (string text in @string.Split(';'))
+                HashSet<int> openIds = new HashSet<int>();
+                string savedIds = PlayerPrefs.GetString(PLAYER_PREFS_KEY_OPEN_ACHIEVEMENT, string.Empty);
+                foreach (string idText in savedIds.Split(';'))
                 {
-                    if (text.Length > 0)
+                    if (idText.Length > 0)
                     {
-                        hashSet.Add(int.Parse(text));
+                        openIds.Add(int.Parse(idText));
                     }
                 }
 
-                return hashSet;
+                return openIds;
             }
             catch (Exception ex)
             {
