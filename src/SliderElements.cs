@@ -88,7 +88,7 @@ public class SliderElements : MonoBehaviour
     public Element GetCurrentElement()
     {
         // Pages count from 1 and items from 0, so page 1 maps to item 0.
-        var index = (int) scrollRectSnap.GetCurrentPage()-1;
+        var index = scrollRectSnap.GetCurrentPage()-1;
         return Common.IndexOrDefault(m_items, index);
     }
 
