@@ -72,8 +72,8 @@ public class TipElementResult : MonoBehaviour, IHardBtnBack {
 		// The close button is parented to the scene Canvas rather than to this popup, so it is
 		// destroyed separately in HideThenDestroy.
 		closeBtn.transform.SetParent(GameObject.Find("Canvas").transform, false);
-		var script = closeBtn.transform.FindChild ("Button").GetComponent<Button> ();
-		script.onClick.AddListener (() => {
+		var button = closeBtn.transform.FindChild ("Button").GetComponent<Button> ();
+		button.onClick.AddListener (() => {
 			HideThenDestroy();
 		});
 		
