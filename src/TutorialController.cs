@@ -83,10 +83,10 @@ public class TutorialController : MonoBehaviour {
 	/// as local to the canvas. Every popup is tracked until it is cleared.
 	/// </summary>
 	private TutorialDialogController createPopup(DialogType type, Vector2 position, string text) {
-		GameObject obj = Instantiate( popupPrefabs[type], position, Quaternion.identity ) as GameObject;
-		obj.transform.SetParent( SceneController.Instance.Canvas.transform, false);
+		GameObject popupObject = Instantiate( popupPrefabs[type], position, Quaternion.identity ) as GameObject;
+		popupObject.transform.SetParent( SceneController.Instance.Canvas.transform, false);
 		
-		TutorialDialogController tutorialPopup = obj.GetComponent<TutorialDialogController>();
+		TutorialDialogController tutorialPopup = popupObject.GetComponent<TutorialDialogController>();
 		tutorialPopup.SetText( text );
 		
 		tutorialPopups.Add( tutorialPopup );
@@ -253,7 +253,7 @@ public class TutorialController : MonoBehaviour {
 		var tdc = createPopup(DialogType.RightTopArrow, new Vector2(-291,59), LanguageManager.Instance.GetTextValue("tutorial.taponelementfirst")  );
 		tdc.Show(0.3f);
 		elementsBlocker.ShowBlocker(4);
-		onElementSelected = delegate(ElementController ElementController) {
+		onElementSelected = delegate(ElementController elementCtrl) {
 			if(tdc == null) { return; }
 			ActiveGame game = GameData.Instance.ActiveGame;
 			// The first tap must select an element on the left. If nothing is selected there, the
