@@ -95,8 +95,7 @@ namespace ru.cyvomex.tanks.audio
                 variants.Add(clip3);
             }
 
-            string item = variants[Random.Range(0, variants.Count)];
-            Play(item);
+            Play(variants[Random.Range(0, variants.Count)]);
         }
 
         public void Play(string clip)
