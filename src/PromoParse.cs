@@ -13,17 +13,17 @@ internal class PromoParse {
 		doc.LoadXml(docXML);
 		List<BannerModel> l_banners = new List<BannerModel>();
 		
-		foreach(XmlNode retorno_node in doc.ChildNodes) {
-			if(retorno_node.Name == "result") {
-				foreach(XmlNode room_node in retorno_node.ChildNodes) {
-					if(room_node.Name == "banner") {
+		foreach(XmlNode result_node in doc.ChildNodes) {
+			if(result_node.Name == "result") {
+				foreach(XmlNode banner_node in result_node.ChildNodes) {
+					if(banner_node.Name == "banner") {
 						
 						// Parse Params
-						string img_url = room_node.Attributes["image"].Value;
-						string url_market = room_node.Attributes["url"].Value;
-						string id = room_node.Attributes["id"].Value;
-						int  priority  = int.Parse(room_node.Attributes["priority"].Value);
-						string str_params = room_node.Attributes["params"].Value;
+						string img_url = banner_node.Attributes["image"].Value;
+						string url_market = banner_node.Attributes["url"].Value;
+						string id = banner_node.Attributes["id"].Value;
+						int  priority  = int.Parse(banner_node.Attributes["priority"].Value);
+						string str_params = banner_node.Attributes["params"].Value;
 						
 						// The params attribute holds three comma-separated integers, for example
 						// "1,5,2" gives enabled 1, impressions 5 and promo count 2; fewer than
@@ -33,7 +33,7 @@ internal class PromoParse {
 						int  enabled = int.Parse(l_params[0]);
 						int  count_impressions = int.Parse(l_params[1]);
 						int  count_promo = int.Parse(l_params[2]);
-						string text = room_node.Attributes["text"].Value;
+						string text = banner_node.Attributes["text"].Value;
 						BannerModel model = new BannerModel(img_url , url_market, id, text , priority, enabled, count_impressions, count_promo);
 						l_banners.Add(model);
 					}
