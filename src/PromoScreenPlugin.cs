@@ -86,7 +86,7 @@ public class PromoScreenPlugin : MonoBehaviour {
 					AddBannerToSlider(item);
 				}else{
 					PromoTextureStore textureStore = CorePromo.Instance.GetTextureStore();
-					textureStore.LoadTextureByModel(item, BannerPromoTextures.Medium, 10);
+					textureStore.LoadTextureByModel(item, BannerPromoTextures.Medium, PromoTextureStore.PRIORITY_DOWNLOAD);
 				}
 			}
 		}
@@ -101,9 +101,9 @@ public class PromoScreenPlugin : MonoBehaviour {
 	}
 
 	private void PrepareScroll(){
-		PromoScrollRectSnap item = m_scroll_view.GetComponent<PromoScrollRectSnap>();
-		if(item!=null){
-			item.UpdateCountScreens(m_list.Count);
+		PromoScrollRectSnap snap = m_scroll_view.GetComponent<PromoScrollRectSnap>();
+		if(snap!=null){
+			snap.UpdateCountScreens(m_list.Count);
 		}
 	}
 
@@ -131,16 +131,16 @@ public class PromoScreenPlugin : MonoBehaviour {
 	/// Arrows do nothing if the scroll view has no PromoScrollRectSnap.
 	/// </summary>
 	public void HandleRightArrow(){
-		PromoScrollRectSnap item = m_scroll_view.GetComponent<PromoScrollRectSnap>();
-		if(item!=null){
-			item.MoveRight();
+		PromoScrollRectSnap snap = m_scroll_view.GetComponent<PromoScrollRectSnap>();
+		if(snap!=null){
+			snap.MoveRight();
 		}
 	}
 	
 	public void HandleLeftArrow(){
-		PromoScrollRectSnap item =  m_scroll_view.GetComponent<PromoScrollRectSnap>();
-		if(item!=null){
-			item.MoveLeft();
+		PromoScrollRectSnap snap =  m_scroll_view.GetComponent<PromoScrollRectSnap>();
+		if(snap!=null){
+			snap.MoveLeft();
 		}
 	}
 	
