@@ -20,11 +20,11 @@ public class PromoScreenPluginBannerItem : MonoBehaviour {
 
 			//show title in textview
 			Transform titleTransform = transform.Find("Title");
-			Text title = titleTransform.GetComponent<Text>() as Text;
+			Text title = titleTransform.GetComponent<Text>();
 			title.text = m_model.GetDescription();
 
 			Transform bgTransform = transform.Find("Bg");
-			Image bitmap = bgTransform.GetComponent<Image>() as Image;
+			Image bitmap = bgTransform.GetComponent<Image>();
 
 
 			PromoTextureStore textureStore = CorePromo.Instance.GetTextureStore();
