@@ -114,10 +114,10 @@ internal class PromoSavedTexture
 
             var bytes = tex.EncodeToPNG();
             Debug.LogError("[Promo Saved Texture] SaveTextureToFile: " + pathToImage);
-            FileInfo path = new FileInfo(pathToImage);
+            FileInfo fileInfo = new FileInfo(pathToImage);
             // Creates the cache directory first, since WriteAllBytes does not create missing
             // folders.
-            path.Directory.Create();
+            fileInfo.Directory.Create();
 
             Debug.Log("[Promo] Path for save texture " + pathToImage);
             File.WriteAllBytes(pathToImage, bytes);

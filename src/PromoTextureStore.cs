@@ -201,10 +201,10 @@ public class PromoTextureStore : IPromoDelegateDownloader, IPromoStoreDelegate
 
     private IEnumerator CheckBannerReadyCoroutine(List<BannerModel> list)
     {
-        IEnumerable<BannerPromoTextures> arrays = EnumUtil.GetValues<BannerPromoTextures>();
+        IEnumerable<BannerPromoTextures> textureTypes = EnumUtil.GetValues<BannerPromoTextures>();
         foreach (BannerModel model in list)
         {
-            foreach (BannerPromoTextures type in arrays)
+            foreach (BannerPromoTextures type in textureTypes)
             {
                 if (HasContainsTexture(model, type))
                 {
@@ -217,10 +217,10 @@ public class PromoTextureStore : IPromoDelegateDownloader, IPromoStoreDelegate
 
     private void CheckBannerReady(List<BannerModel> list)
     {
-        IEnumerable<BannerPromoTextures> arrays = EnumUtil.GetValues<BannerPromoTextures>();
+        IEnumerable<BannerPromoTextures> textureTypes = EnumUtil.GetValues<BannerPromoTextures>();
         foreach (BannerModel model in list)
         {
-            foreach (BannerPromoTextures type in arrays)
+            foreach (BannerPromoTextures type in textureTypes)
             {
                 if (HasContainsTexture(model, type))
                 {
