@@ -94,7 +94,7 @@ public class BannerModel : IComparable<BannerModel> {
 	}
 
 	public bool IsReady(BannerPromoTextures type){
-		return p_ready_textures[type]; ;
+		return p_ready_textures[type];
 	}
 
 	public string GetName(){

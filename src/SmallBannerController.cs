@@ -82,7 +82,6 @@ internal class SmallBannerController : IPromoController
         }
         else
         {
-            PromoTextureStore textureStore = CorePromo.Instance.GetTextureStore();
             m_current_banner = null;
         }
     }
