@@ -11,7 +11,7 @@ public class SocialHelpers
 {
     private static readonly string CDN_PATH = "http://static.cdn.example/ta/dt";
 
-    private static void facebookPublish(string link, string linkName, string caption, string descrption, string picture)
+    private static void facebookPublish(string link, string linkName, string caption, string description, string picture)
     {
         // If the SDK is not initialized, nothing is posted and nothing else happens.
         if (!FB.IsInitialized)
@@ -30,9 +30,7 @@ public class SocialHelpers
 
         Action share = () =>
         {
-            string thisLink = link;
-
-			FB.Feed(string.Empty, thisLink, linkName, caption, descrption, picture, string.Empty, string.Empty, string.Empty, string.Empty, null, postedCallback);
+			FB.Feed(string.Empty, link, linkName, caption, description, picture, string.Empty, string.Empty, string.Empty, string.Empty, null, postedCallback);
         };
         
         // If the player is not logged in, login is requested first. When login is cancelled or
