@@ -33,8 +33,7 @@ public class TwitterWebViewWrapper : MonoBehaviour {
     /// </summary>
     public bool IsAuth() {
         string authToken = PlayerPrefs.GetString("twitter_access_token", string.Empty);
-        bool result = authToken != string.Empty;
-        return result;
+        return authToken != string.Empty;
     }
 
     void Awake() {

@@ -103,8 +103,8 @@ public class VkWebViewWrapper : MonoBehaviour {
     /// three entries.
     /// </summary>
     private Dictionary<string, string> getData(string s) {
-        var tmp = s.IndexOf("#");
-        s = s.Substring(tmp + 1);
+        var hashIndex = s.IndexOf("#");
+        s = s.Substring(hashIndex + 1);
         var keysVals = s.Split('&');
         var result = new Dictionary<string, string>();
         foreach (var str in keysVals) {
@@ -190,8 +190,8 @@ public class VkWebViewWrapper : MonoBehaviour {
 
         // Parameter values are escaped, and the stored token is inserted as is. The callback
         // receives whatever JSON the server returns, including errors.
-        var q = string.Join("&", parameters.Keys.Select(a => a + "=" + WWW.EscapeURL(parameters[a])).ToArray());
-        var url = string.Format(API_URL, method, AccessToken, q);
+        var query = string.Join("&", parameters.Keys.Select(a => a + "=" + WWW.EscapeURL(parameters[a])).ToArray());
+        var url = string.Format(API_URL, method, AccessToken, query);
         var www = new WWW(url);
         yield return www;
 
