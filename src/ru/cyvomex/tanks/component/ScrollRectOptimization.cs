@@ -20,7 +20,7 @@ namespace ru.cyvomex.tanks.component
         /// </summary>
         private float lastPositionY = float.NaN;
 
-        private float maxYToScreen;
+        private float minYToScreen;
 
         private float screenHeight;
 
@@ -29,7 +29,7 @@ namespace ru.cyvomex.tanks.component
         private void Start()
         {
             me = gameObject;
-            maxYToScreen = -1000.0f;
+            minYToScreen = -1000.0f;
         }
 
         private void Update()
@@ -47,7 +47,7 @@ namespace ru.cyvomex.tanks.component
             }
 
             lastPositionY = currentPositionY;
-            switchRender(parent, parent.anchoredPosition.y, maxYToScreen, 0.0f);
+            switchRender(parent, parent.anchoredPosition.y, minYToScreen, 0.0f);
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace ru.cyvomex.tanks.component
             }
 
             RectTransform parent = (RectTransform) me.transform;
-            switchRender(parent, parent.anchoredPosition.y, maxYToScreen, 0.0f);
+            switchRender(parent, parent.anchoredPosition.y, minYToScreen, 0.0f);
         }
 
         /// <summary>
