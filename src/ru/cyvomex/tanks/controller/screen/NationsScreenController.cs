@@ -24,15 +24,15 @@ namespace ru.cyvomex.tanks.controller.screen
 
 			GameObject prefab = Resources.Load<GameObject>("Prefabs/Screen/NationsScreen/Nation Button");
 
-			List<Nation> arr = new List<Nation>();
+			List<Nation> nations = new List<Nation>();
 			foreach (KeyValuePair<int, Nation> kv in GameData.Instance.Nations) {
-				arr.Add(kv.Value);
+				nations.Add(kv.Value);
 			}
 			// Sorting relies on Nation implementing a comparison, and it fixes the carousel order.
-			arr.Sort();
+			nations.Sort();
 
-			foreach (Nation nation in arr) {
-				GameObject prefabInst = (GameObject)Instantiate(prefab);
+			foreach (Nation nation in nations) {
+				GameObject prefabInst = Instantiate(prefab);
 				prefabInst.transform.SetParent(content, false);
 			
 				prefabInst.GetComponent<NationButton>().SetNation(nation);
@@ -48,7 +48,7 @@ namespace ru.cyvomex.tanks.controller.screen
 			ImagesController.Instance.SetAssetBundle(null);
 
 			if (GameData.Instance.TutorialIsEnabled()) {
-				CarouselHelper o = gameObject.GetComponentInChildren<CarouselHelper>();
+				CarouselHelper carouselHelper = gameObject.GetComponentInChildren<CarouselHelper>();
 			}
 		}
 
@@ -96,7 +96,7 @@ namespace ru.cyvomex.tanks.controller.screen
 			yield return Resources.LoadAsync<GameObject>("Prefabs/Dialog/FullHD/DialogCreateNewElementHD");
 		}
 
-		private IEnumerator PrepareIamges()
+		private IEnumerator PrepareImages()
 		{
 			List<string> images = new List<string>();
 
@@ -114,7 +114,7 @@ namespace ru.cyvomex.tanks.controller.screen
 		{
 			// Prefabs and images must be ready before the game screen is shown.
 			yield return StartCoroutine(PreparePrefab());
-			yield return StartCoroutine(PrepareIamges());
+			yield return StartCoroutine(PrepareImages());
 
 			SceneController.Instance.ShowGameScreen(m_selectedNation);
 		}
