@@ -219,9 +219,9 @@ namespace ru.cyvomex.tanks.controller.screen
         /// </summary>
         public void HandleProgress(float progress)
         {
-			string val	= Mathf.RoundToInt(progress*99).ToString();
-			string loadingText = LanguageManager.Instance.GetTextValue("mainscreen.loading");
-			this.loadingText.text = string.Format(loadingText, val);
+			string percent	= Mathf.RoundToInt(progress*99).ToString();
+			string loadingFormat = LanguageManager.Instance.GetTextValue("mainscreen.loading");
+			this.loadingText.text = string.Format(loadingFormat, percent);
 
         }
 
