@@ -22,7 +22,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 	{
 		GlossaryScreenController glossaryScreenController;
 		Nation nation;
-		bool lazyLoadCompleate = true;
+		bool lazyLoadComplete = true;
 		public Dictionary<char,Image> hashGlossaryChar;
 		GameObject _scrollPanel;
 		GameObject _abcPanelMain;
@@ -155,17 +155,17 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 
 			lazyLoadElementsToSharpChar = new List<Element>();
 			lazyLoadElementsToABCChar = new Dictionary<string, List<Element>>();
-			Dictionary<string,char[]> myabc = glossaryScreenController.getABC();
+			Dictionary<string,char[]> alphabets = glossaryScreenController.getABC();
 			// Each open element goes into the first alphabet whose letter list holds its first
 			// caption character; anything else, digits included, goes into the "#" bucket. An
 			// empty caption would throw on Caption[0].
 			foreach (KeyValuePair<int, GroupElements> pairGroup in nation.Groups) {
 				GroupElements group = pairGroup.Value;
 				foreach (Element element in group.Elements.Where(e=>e.IsOpen())) {
-					bool next = false;
-					foreach(KeyValuePair<string,char[]> myabcPair in myabc){
-						string languageKey = myabcPair.Key;
-						char[] languageChars = myabcPair.Value;
+					bool isInAlphabet = false;
+					foreach(KeyValuePair<string,char[]> alphabetPair in alphabets){
+						string languageKey = alphabetPair.Key;
+						char[] languageChars = alphabetPair.Value;
 						foreach(char c in languageChars){
 							if(c == element.Caption[0]){
 								if(lazyLoadElementsToABCChar.ContainsKey(languageKey)){
@@ -175,13 +175,13 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 									languageList.Add(element);
 									lazyLoadElementsToABCChar.Add(languageKey,languageList);
 								}
-								next = true;
+								isInAlphabet = true;
 								break;
 							}
 						}
-						if(next) break;
+						if(isInAlphabet) break;
 					}
-					if(!next){
+					if(!isInAlphabet){
 						lazyLoadElementsToSharpChar.Add(element);
 					}
 				}
@@ -211,14 +211,14 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 			createCharsABC();
 			// Clearing the flag lets Update keep loading, one element per frame, after this first
 			// batch of 7.
-			lazyLoadCompleate = false;
+			lazyLoadComplete = false;
 			lazyLoadElements(7);
 		}
 
 		void createCharsABC(){
 			RectTransform rtGlosaryPanel = gameObject.transform.FindChild("ScrollPanel").gameObject.GetComponent<RectTransform>();
 
-			Font mFont = UtilFonts.UBUNTU_BOLD;
+			Font font = UtilFonts.UBUNTU_BOLD;
 
 			// Index order follows getABC and each alphabet's own letter order, not the order of
 			// the rows, and only letters that have elements are included.
@@ -226,8 +226,8 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 			if(hashGlossaryChar.ContainsKey('#')){
 				listAbc.Add('#');
 			}
-			foreach(KeyValuePair<string,char[]> myabcPair in glossaryScreenController.getABC()){
-				foreach(char charElement in myabcPair.Value){
+			foreach(KeyValuePair<string,char[]> alphabetPair in glossaryScreenController.getABC()){
+				foreach(char charElement in alphabetPair.Value){
 					if(hashGlossaryChar.ContainsKey(charElement))
 						listAbc.Add(charElement);
 				}
@@ -235,17 +235,17 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 
 			// Letters alternate between the two index columns, so with 5 letters the main column
 			// gets 3 and the minor column gets 2.
-			bool isOnterLine = false;
+			bool isMinorColumn = false;
 			foreach(char charElement in listAbc){
 				GameObject abcPanel; 
-				if(isOnterLine){
+				if(isMinorColumn){
 					abcPanel = this.abcPanelMinor;
 				}else{
 					abcPanel = this.abcPanelMain;
 				}
 
-				addCharABC(rtGlosaryPanel,abcPanel,charElement,mFont);
-				isOnterLine = !isOnterLine;
+				addCharABC(rtGlosaryPanel,abcPanel,charElement,font);
+				isMinorColumn = !isMinorColumn;
 			}
 
 			// With an odd letter count the main column has one more entry, so both panels are
@@ -306,7 +306,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 		/// </summary>
 		void lazyLoadElements(int max)
 		{
-			if(lazyLoadCompleate) return;
+			if(lazyLoadComplete) return;
 			int count = max;
 			while(count-- > 0)	
 			{
@@ -371,7 +371,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 					Image emptyBlock = glossaryScreenController.addImage(this.ScrollPanel,"EmptyBlock",this.SpriteItem);
 					emptyBlock.color = new Color(1,1,1,0); 
 
-					lazyLoadCompleate = true;
+					lazyLoadComplete = true;
 
 					count = 0;
 					// Waits a second so the layout group can place the rows before onOptimization
@@ -538,7 +538,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 		/// </summary>
 		void Update()
 		{
-			if(lazyLoadCompleate) return;
+			if(lazyLoadComplete) return;
 			lazyLoadElements(1);
 		}
 
