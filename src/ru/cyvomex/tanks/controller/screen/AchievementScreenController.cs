@@ -178,7 +178,7 @@ namespace ru.cyvomex.tanks.controller.screen
 			gameObject.transform.localScale = Vector3.one; 
 			gameObject.transform.localPosition = Vector3.zero;
 
-			RectTransform rect = gameObject.AddComponent<RectTransform> ();
+			gameObject.AddComponent<RectTransform> ();
 
 			Image image = gameObject.AddComponent<Image> ();
 			image.sprite = sprite;
