@@ -42,7 +42,7 @@ namespace ru.cyvomex.tanks.controller.dialog
             {
                 if (_spriteOff == null)
                 {
-                    _spriteOff = ImagesController.Instance.GetSpriteFromSheet("ui","setting_off");;
+                    _spriteOff = ImagesController.Instance.GetSpriteFromSheet("ui","setting_off");
                 }
                 return _spriteOff;
             }
@@ -54,7 +54,7 @@ namespace ru.cyvomex.tanks.controller.dialog
             {
                 if (_imageStatusMusic == null)
                 {
-                    _imageStatusMusic = transform.FindChild("Panel/Group Button/Music/Button Music/Status").GetComponent<Image>();;
+                    _imageStatusMusic = transform.FindChild("Panel/Group Button/Music/Button Music/Status").GetComponent<Image>();
                 }
                 return _imageStatusMusic;
             }
