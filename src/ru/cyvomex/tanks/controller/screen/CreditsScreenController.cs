@@ -26,16 +26,16 @@ namespace ru.cyvomex.tanks.controller.screen
 
 		public void onBtnOpenUrlRennerel ()
 		{
-			var str = "http://studio.example/index_en.html";
+			var url = "http://studio.example/index_en.html";
 			var locale=UtilLocale.Instance.GetLocale();
 		
 			// Only the "ru" locale gets the other address; every other locale gets the English
 			// page.
 			if (locale=="ru"){
-				str="http://studio.example";
+				url="http://studio.example";
 			}
 
-			Application.OpenURL(str);
+			Application.OpenURL(url);
 		}
 
 
