@@ -29,10 +29,10 @@ namespace ru.cyvomex.tanks.utils {
         public UnityEngine.Object get(String path) {
             laststamp++;
             if (hash.ContainsKey(path)) {
-                var temp = hash[path];
-                temp.stamp = laststamp;
-                hash[path] = temp;
-                return temp.value;
+                var item = hash[path];
+                item.stamp = laststamp;
+                hash[path] = item;
+                return item.value;
             }
             Debug.Log("load prefab: " + path);
             var prefab = Resources.Load(path);
