@@ -107,7 +107,7 @@ namespace ru.cyvomex.tanks.datahelpers {
                     if (!Nations.ContainsKey (idNation)) {
                         continue;
                     }
-                    Nation = Nations[(int)jsonNation.n];
+                    Nation = Nations[idNation];
                 }
                 GroupElements item = new GroupElements (Nation, Id, Picture);
                 Nation.AddGroup (item);
@@ -352,15 +352,15 @@ namespace ru.cyvomex.tanks.datahelpers {
         /// </summary>
         public List<ElementCombination> FindValidCombinations(Element a, Element b, bool withNewElements) {
             List<ElementCombination> result = new List<ElementCombination>();
-            foreach(ElementCombination n in Combinations){
-                if ((n.componentA == a && n.componentB == b) || (n.componentA == b && n.componentB == a)) {
+            foreach(ElementCombination combination in Combinations){
+                if ((combination.componentA == a && combination.componentB == b) || (combination.componentA == b && combination.componentB == a)) {
                     if (!withNewElements) {
-                        result.Add (n);
+                        result.Add (combination);
                         continue;
                     }
 
-                    if (n.HasNewElement()) {
-                        result.Add (n);
+                    if (combination.HasNewElement()) {
+                        result.Add (combination);
                         continue;
                     }
                 }
@@ -371,9 +371,9 @@ namespace ru.cyvomex.tanks.datahelpers {
 
         public List<ElementCombination> GetAllCombination(Element element) {
             List<ElementCombination> result = new List<ElementCombination>();
-            foreach(ElementCombination n in Combinations){
-                if (n.componentA == element || n.componentB == element){
-                    result.Add(n);
+            foreach(ElementCombination combination in Combinations){
+                if (combination.componentA == element || combination.componentB == element){
+                    result.Add(combination);
                 }
             }
             return result;
