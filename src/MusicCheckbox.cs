@@ -15,7 +15,7 @@ public class MusicCheckbox : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Toggle toggle = this.GetComponent<Toggle>() as Toggle;
+        Toggle toggle = this.GetComponent<Toggle>();
         // A missing key reads as 0, so the toggle starts off on first run.
         toggle.isOn = PlayerPrefs.GetInt("MusicEnabled") == 1;
 

@@ -20,7 +20,7 @@ public class PromoScreenController : MonoBehaviour, IScreenController {
 
 	public void Show()
 	{
-		instancePlugin	= (GameObject) (GameObject) Object.Instantiate(pluginPromo, Vector3.zero, Quaternion.identity);
+		instancePlugin	= (GameObject) Object.Instantiate(pluginPromo, Vector3.zero, Quaternion.identity);
 		instancePlugin.transform.SetParent (SceneController.Instance.Canvas.transform, false);
 		// Putting it last in the sibling order draws the promo above every other canvas element.
 		instancePlugin.transform.SetAsLastSibling ();

@@ -57,7 +57,7 @@ public class SceneController : MonoBehaviour, IMouseControl, ITouchControl
 		}
 
 		var screenGo = Resources.Load<GameObject> ("Prefabs/Screen/NationsScreen/NationsScreen");
-		var screen = (GameObject)Instantiate (screenGo);
+		var screen = Instantiate (screenGo);
 	
 		screen.transform.SetParent (Canvas.transform, false);
 		ActiveScreenController = screen.GetComponent<NationsScreenController> ();
@@ -214,7 +214,7 @@ public class SceneController : MonoBehaviour, IMouseControl, ITouchControl
 		}
 		
 		var screenGo = Resources.Load<GameObject> ("Prefabs/Screen/GameScreen/GameScreen");
-		var screen = (GameObject)Instantiate (screenGo);
+		var screen = Instantiate (screenGo);
 
 		screen.transform.SetParent (Canvas.transform, false);
 		var gameScreenController = screen.GetComponent<GameScreenController> ();
@@ -243,7 +243,7 @@ public class SceneController : MonoBehaviour, IMouseControl, ITouchControl
 		}
 		
 		var screenGo = Resources.Load<GameObject> ("Prefabs/Screen/MainScreen/MainScreen");
-		var screen = (GameObject)Instantiate (screenGo);
+		var screen = Instantiate (screenGo);
 		screen.transform.SetParent (Canvas.transform, false);
 		ActiveScreenController = screen.GetComponent<MainScreenController> ();
 
@@ -260,7 +260,7 @@ public class SceneController : MonoBehaviour, IMouseControl, ITouchControl
 		}
 		
 		var screenGo = Resources.Load<GameObject> ("Prefabs/Screen/PromoScreen/PromoScreen");
-		var screen = (GameObject)Instantiate (screenGo);
+		var screen = Instantiate (screenGo);
 		screen.transform.SetParent (Canvas.transform, false);
 		
 		ActiveScreenController = screen.GetComponent<PromoScreenController> ();

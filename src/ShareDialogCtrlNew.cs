@@ -173,7 +173,7 @@ public class ShareDialogCtrlNew : MonoBehaviour, IDialogController, IHardBtnBack
     public static ShareDialogCtrlNew Create()
     {
         var prefab = Resources.Load<GameObject>("Prefabs/Dialog/Share Dialog");
-        var gameObject = (GameObject) Instantiate(prefab);
+        var gameObject = Instantiate(prefab);
         gameObject.transform.SetParent(SceneController.Instance.Canvas.transform, false);
         var controller = gameObject.GetComponent<ShareDialogCtrlNew>();
         return controller;
