@@ -6,18 +6,18 @@ using UnityEngine;
 /// </summary>
 public class GroupNewElementsController : MonoBehaviour {
 
-	private SpriteRenderer r;
+	private SpriteRenderer spriteRenderer;
 	private TextMesh text;
 
 	public void Hide()
 	{
-		r.enabled = false;
+		spriteRenderer.enabled = false;
 		text.renderer.enabled = false;
 	}
 
 	public void Show()
 	{
-		r.enabled = true;
+		spriteRenderer.enabled = true;
 		text.renderer.enabled = true;
 	}
 
@@ -28,7 +28,7 @@ public class GroupNewElementsController : MonoBehaviour {
 	}
 	// Use this for initialization
 	void Awake () {
-		this.r = GetComponent<SpriteRenderer>();
+		this.spriteRenderer = GetComponent<SpriteRenderer>();
 		// Requires a child named "Num" carrying a TextMesh; without one this throws on startup.
 		this.text = transform.FindChild ("Num").GetComponent<TextMesh> ();
 	}
