@@ -21,8 +21,8 @@ public class GroupSmallInfo : MonoBehaviour
 
     private void UpdateText(GroupElements group)
     {
-        Transform text = transform.FindChild("Title");
-        Text captionText = text.GetComponent<Text>();
+        Transform title = transform.FindChild("Title");
+        Text captionText = title.GetComponent<Text>();
         captionText.text = group.Caption;
     }
 
