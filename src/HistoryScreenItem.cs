@@ -128,20 +128,20 @@ public class HistoryScreenItem : MonoBehaviour
 				int[] element = lazyLoad[0];
 				lazyLoad.RemoveAt(0);
 
-				int timestrieDay = element[0];
+				int entryDay = element[0];
 
 				// A header is written only when the day changes, so entries for the same day must
 				// be next to each other in the history.
-				if(timestrieDay != lazyLastDay){					
-					lazyLastDay = timestrieDay; 
+				if(entryDay != lazyLastDay){					
+					lazyLastDay = entryDay; 
 
 					string strDay;
-					if(nowDay == timestrieDay){
+					if(nowDay == entryDay){
 						strDay = LanguageManager.Instance.GetTextValue("screen.glossary.history.today");
-					}else if(nowDay == timestrieDay + 1){
+					}else if(nowDay == entryDay + 1){
 						strDay = LanguageManager.Instance.GetTextValue("screen.glossary.history.yesterday");
 					}else{
-						DateTime date = CurrentMillis.Jan1St1970.AddDays(timestrieDay);
+						DateTime date = CurrentMillis.Jan1St1970.AddDays(entryDay);
 						strDay = date.ToString("d",CultureInfo.CurrentCulture);
 					}
 
