@@ -91,14 +91,14 @@ public class ImagesController : MonoBehaviour
 				return spritesheets [sheetName] [spriteName];
 		}
 	
-		public Sprite GetSpriteByName (string n)
+		public Sprite GetSpriteByName (string spriteName)
 		{
 			
 				// Loads on demand synchronously; a failed load yields null, not an exception.
-				if (!images.ContainsKey (n)) {
-						LoadSyncImagesFromBundle (new List<string> (){ n });
+				if (!images.ContainsKey (spriteName)) {
+						LoadSyncImagesFromBundle (new List<string> (){ spriteName });
 				
 				}
-				return images [n];
+				return images [spriteName];
 		}
 }
