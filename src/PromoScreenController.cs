@@ -41,9 +41,9 @@ public class PromoScreenController : MonoBehaviour, IScreenController {
 
 	public void onHardBtnBack ()
 	{
-		ConfirmExitDialogCtrl.Confirm(delegate(bool res) {
+		ConfirmExitDialogCtrl.Confirm(delegate(bool confirmed) {
 			
-			if (res) {
+			if (confirmed) {
 				Application.Quit();
 			}
 			
