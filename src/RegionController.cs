@@ -385,13 +385,13 @@ public class RegionController : MonoBehaviour
         this.GroupsContainer.GroupBackArrow.Hide();
     }
 
-    public void DismissNewElementsForGroup(GroupElements @group)
+    public void DismissNewElementsForGroup(GroupElements group)
     {
-        foreach (var _controller in GroupsContainer.Groups)
+        foreach (var groupController in GroupsContainer.Groups)
         {
-            if (_controller.GroupElements == @group)
+            if (groupController.GroupElements == group)
             {
-                _controller.NewElements.Hide();
+                groupController.NewElements.Hide();
                 break;
             }
         }
