@@ -76,9 +76,9 @@ public class ResultElementController : MonoBehaviour
             string newLineDeletedText = this._element.Flavor.Replace(System.Environment.NewLine, " ");
             newLineDeletedText = regex.Replace(newLineDeletedText, " ");
 
-            Transform objTransf = transform.FindChild("Description");
-            objTransf.transform.position = new Vector2(0, targetYPos);
-            Text text = objTransf.transform.FindChild("Panel/Text").GetComponent<Text>();
+            Transform description = transform.FindChild("Description");
+            description.transform.position = new Vector2(0, targetYPos);
+            Text text = description.transform.FindChild("Panel/Text").GetComponent<Text>();
             text.text = newLineDeletedText;
         }
         else
