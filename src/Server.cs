@@ -155,21 +155,21 @@ public class Server : MonoBehaviour {
 	}
 
 	private void saveOfflineUseTip(string tipId) {
-		JSONObject obj = new JSONObject();
-		obj.AddField ("type", tipId);
-		obj.AddField ("id", SystemInfo.deviceUniqueIdentifier);
-		obj.AddField ("time", getCurrentTimestamp ());
+		JSONObject tipEvent = new JSONObject();
+		tipEvent.AddField ("type", tipId);
+		tipEvent.AddField ("id", SystemInfo.deviceUniqueIdentifier);
+		tipEvent.AddField ("time", getCurrentTimestamp ());
 
-		addOfflineEvents (obj);
+		addOfflineEvents (tipEvent);
 	}
 
 	private void saveOfflineCompleteTutorial() {
-		JSONObject obj = new JSONObject();
-		obj.AddField ("id", SystemInfo.deviceUniqueIdentifier);
-		obj.AddField ("time", getCurrentTimestamp ());
-		obj.AddField ("type", "tutorialCompleted");
+		JSONObject tutorialEvent = new JSONObject();
+		tutorialEvent.AddField ("id", SystemInfo.deviceUniqueIdentifier);
+		tutorialEvent.AddField ("time", getCurrentTimestamp ());
+		tutorialEvent.AddField ("type", "tutorialCompleted");
 
-		addOfflineEvents (obj);
+		addOfflineEvents (tutorialEvent);
 	}
 	#endregion
 
