@@ -67,7 +67,7 @@ public class HistoryScreenItem : MonoBehaviour
 		this.glossaryScreenController = glossaryScreenController;
 
 		ScrollRectOptimization scrollOptimization = ScrollPanel.GetComponent<ScrollRectOptimization>();
-		if(isLoading()){
+		if(isLoaded()){
 			if(isOnOptimization){
 				scrollOptimization.setRender(true);
 				scrollOptimization.setActive(true);
@@ -87,7 +87,7 @@ public class HistoryScreenItem : MonoBehaviour
 		scrollOptimization.setRender(false);
 	}
 
-	public bool isLoading(){
+	public bool isLoaded(){
 		return (isLoadedHistory);
 	}
 
@@ -100,7 +100,7 @@ public class HistoryScreenItem : MonoBehaviour
 		if(isLoadedHistory) return;
 		isLoadedHistory = true;
 
-		lazyLoadCompleate = false;
+		lazyLoadComplete = false;
 
 		lazyLoad = GameHistory.Instance.getUnpackHistory();
 		// Day number is counted since the epoch: milliseconds divided by 86,400,000, so
@@ -116,11 +116,11 @@ public class HistoryScreenItem : MonoBehaviour
 	/// </summary>
 	int lazyLastDay = int.MinValue;
 	int nowDay;
-	bool lazyLoadCompleate = true;
+	bool lazyLoadComplete = true;
 
 	void lazyLoadHistory(int max)
 	{
-		if(lazyLoadCompleate) return;
+		if(lazyLoadComplete) return;
 		int count = max;
 		while(count-- > 0)	
 		{
@@ -192,7 +192,7 @@ public class HistoryScreenItem : MonoBehaviour
 
 				count = 0;
 
-				lazyLoadCompleate = true;
+				lazyLoadComplete = true;
 				// Waits a second so the layout can place everything before onOptimization freezes
 				// it.
 				Invoke("onOptimization",1.0f);
@@ -285,7 +285,7 @@ public class HistoryScreenItem : MonoBehaviour
 
 	void Update()
 	{
-		if(lazyLoadCompleate) return;
+		if(lazyLoadComplete) return;
 		lazyLoadHistory(1);
 	}
 

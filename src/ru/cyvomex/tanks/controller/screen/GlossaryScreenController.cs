@@ -99,10 +99,10 @@ namespace ru.cyvomex.tanks.controller.screen {
 		private void disableOtherRender(){
 			// A panel is disabled only if it reports loading and is no longer the current mode, so
 			// quick back-and-forth switching keeps the visible one drawn.
-			if (GlossaryScreenItem.isLoading () && mode != GlossaryScreenMode.GLOSSARY) {
+			if (GlossaryScreenItem.isLoaded () && mode != GlossaryScreenMode.GLOSSARY) {
 				GlossaryScreenItem.DisableRender();
 			}
-			if (HistoryScreenItem.isLoading () && mode != GlossaryScreenMode.HISTORY) {
+			if (HistoryScreenItem.isLoaded () && mode != GlossaryScreenMode.HISTORY) {
 				HistoryScreenItem.DisableRender();
 			}
 		}

@@ -109,7 +109,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 			this.glossaryScreenController = glossaryScreenController;
 
 			ScrollRectOptimization scrollOptimization = ScrollPanel.GetComponent<ScrollRectOptimization>();
-			if(isLoading(nation)){
+			if(isLoaded(nation)){
 				if(isOnOptimization){
 					scrollOptimization.setRender(true);
 					scrollOptimization.setActive(true);
@@ -129,7 +129,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 			scrollOptimization.setRender(false);
 		}
 
-		public bool isLoading(){
+		public bool isLoaded(){
 			return (nation != null);
 		}
 
@@ -137,7 +137,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 		/// True only when the glossary was built for this same nation, so a different nation starts
 		/// a new build.
 		/// </summary>
-		public bool isLoading(Nation nation){
+		public bool isLoaded(Nation nation){
 			return (this.nation != null && this.nation == nation);
 		}
 
@@ -147,7 +147,7 @@ namespace ru.cyvomex.tanks.controller.screen.glossaryscreenitems
 		/// </summary>
 		void LoadingGlossary (Nation nation)
 		{
-			if(isLoading(nation)) return;
+			if(isLoaded(nation)) return;
 
 			this.nation = nation;
 
