@@ -16,8 +16,7 @@ public class AssetBundleLoader {
 
 	public IEnumerator LoadBundleByList(List<string> urls) {
 		foreach(string url in urls) {
-			IEnumerator actionEnumerator = LoadBundle(url);
-			yield return actionEnumerator;
+			yield return LoadBundle(url);
 		}
 	}
 
@@ -31,11 +30,11 @@ public class AssetBundleLoader {
 		Debug.Log("[Asset Bundle Loader] Start load url "+url);
 		
 		int version = m_delegateLoadContent.GetVersionContent ();
-		bool usedCache = m_delegateLoadContent.MayBeUsedCache () && Caching.enabled;
+		bool useCache = m_delegateLoadContent.MayBeUsedCache () && Caching.enabled;
 
 		m_delegateLoadContent.HandleStartLoading ();
 
-		if (usedCache) {
+		if (useCache) {
 			// Wait until cache is ready
 			while (!Caching.ready)
 				yield return null;
