@@ -29,7 +29,7 @@ public class BlockerCtrl : MonoBehaviour {
             return;
         isInteractable = true;
 
-        var scripts = new List<Button>();
+        var buttons = new List<Button>();
 
         foreach (Transform child in transform) {
             var newButton = child.gameObject.AddComponent("Button") as Button;
@@ -38,7 +38,7 @@ public class BlockerCtrl : MonoBehaviour {
                 continue;
 
             newButton.onClick.AddListener(onClick);
-            scripts.Add(newButton);
+            buttons.Add(newButton);
         }
     }
 
