@@ -12,7 +12,7 @@ public class ElementBorderController : MonoBehaviour
     public Sprite BorderSolidRed;
     public Sprite BorderDashedGreen;
     
-    private SpriteRenderer spriteRenderrer;
+    private SpriteRenderer spriteRenderer;
     
     
     public void ChangeBorder(ElementBorderType type)
@@ -27,13 +27,13 @@ public class ElementBorderController : MonoBehaviour
             switch (type)
             {
                 case ElementBorderType.DashedGreen:
-                    spriteRenderrer.sprite = BorderDashedGreen;
+                    spriteRenderer.sprite = BorderDashedGreen;
                     break;
                 case ElementBorderType.SolidRed:
-                    spriteRenderrer.sprite = BorderSolidRed;
+                    spriteRenderer.sprite = BorderSolidRed;
                     break;
                 case ElementBorderType.SolidYellow:
-                    spriteRenderrer.sprite = BorderSolidYellow;
+                    spriteRenderer.sprite = BorderSolidYellow;
                     break;
             }
         }
@@ -43,7 +43,7 @@ public class ElementBorderController : MonoBehaviour
     void Awake () {
         // Cached once here; ChangeBorder relies on it, so the border object must carry a
         // SpriteRenderer before any call.
-        spriteRenderrer = gameObject.GetComponent<SpriteRenderer>();
+        spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
 
     }
 	
