@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class GroupBackArrowController : MonoBehaviour
 {
-    private SpriteRenderer r;
+    private SpriteRenderer spriteRenderer;
 	
     private void show()
     {
-        r.enabled = true;
+        spriteRenderer.enabled = true;
     }
 
     public void Show()
@@ -19,13 +19,13 @@ public class GroupBackArrowController : MonoBehaviour
     public void Hide()
     {
         CancelInvoke("show");
-        r.enabled = false;
+        spriteRenderer.enabled = false;
     }
 
     // Use this for initialization
     void Start ()
     {
-        r = GetComponent<SpriteRenderer>();
+        spriteRenderer = GetComponent<SpriteRenderer>();
     }
 	
 	// Update is called once per frame
