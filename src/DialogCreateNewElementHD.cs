@@ -169,18 +169,15 @@ public class DialogCreateNewElementHD : MonoBehaviour, IDialogController, IHardB
 
     private Tween AnimateByCurve(Vector3[] points, Transform element)
     {
-        Color? gizmoColor = Color.magenta;
         // Each element follows a Catmull-Rom path for 1.3 s at constant speed. Magenta colours the
         // path gizmo.
-        var tweener = element.DOLocalPath(points, 1.3f, PathType.CatmullRom, PathMode.Full3D, 10, gizmoColor).SetEase(Ease.Linear);
-        return tweener;
+        return element.DOLocalPath(points, 1.3f, PathType.CatmullRom, PathMode.Full3D, 10, Color.magenta).SetEase(Ease.Linear);
     }
 
     private Tween AnimateToEndPoint(Transform element, Vector3 position)
     {
         // The element waits 0.1 s, then moves linearly to the target for 0.5 s.
-        var tween = element.DOMove(position, 0.5f).SetEase(Ease.Linear).SetDelay(0.1f);
-        return tween;
+        return element.DOMove(position, 0.5f).SetEase(Ease.Linear).SetDelay(0.1f);
     }
 
     /// <summary>
@@ -189,36 +186,36 @@ public class DialogCreateNewElementHD : MonoBehaviour, IDialogController, IHardB
     /// </summary>
     private IEnumerator AnimateTip()
     {
-        GameObject A = this.m_elementA;
-        GameObject B = this.m_elementB;
-        A.transform.localPosition = this.m_containerElementA.localPosition;
-        B.transform.localPosition = this.m_containerElementB.localPosition;
+        GameObject placeholderA = this.m_elementA;
+        GameObject placeholderB = this.m_elementB;
+        placeholderA.transform.localPosition = this.m_containerElementA.localPosition;
+        placeholderB.transform.localPosition = this.m_containerElementB.localPosition;
 
-        CanvasGroup formGroup = A.GetComponent<CanvasGroup>();
-        CanvasGroup otherGroup = B.GetComponent<CanvasGroup>();
+        CanvasGroup placeholderGroupA = placeholderA.GetComponent<CanvasGroup>();
+        CanvasGroup placeholderGroupB = placeholderB.GetComponent<CanvasGroup>();
         Sequence sequence = DOTween.Sequence();
         sequence.Append(
-            formGroup.DOFade(0f, 0.3f)
+            placeholderGroupA.DOFade(0f, 0.3f)
         ).Join(
-            otherGroup.DOFade(0f, 0.3f)
+            placeholderGroupB.DOFade(0f, 0.3f)
         ).AppendInterval(
             1f
         ).AppendCallback(() => {
             // Each real card copies its placeholder's local position before the placeholder is
             // destroyed. Destroying first would lose the position.
             this.m_elementA = FactoryEntity.GetElementSmallInfo(
-                    m_result.elements[0].element, A.transform.parent
+                    m_result.elements[0].element, placeholderA.transform.parent
             );
 			RectTransform rectA = this.m_elementA.GetComponent<RectTransform>();
-			rectA.anchoredPosition = A.transform.localPosition;
-            DestroyImmediate(A);
+			rectA.anchoredPosition = placeholderA.transform.localPosition;
+            DestroyImmediate(placeholderA);
             
             this.m_elementB = FactoryEntity.GetElementSmallInfo(
-                m_result.elements[1].element, B.transform.parent
+                m_result.elements[1].element, placeholderB.transform.parent
             );
 			RectTransform rectB = this.m_elementB.GetComponent<RectTransform>();
-			rectB.anchoredPosition = B.transform.localPosition;
-			DestroyImmediate(B);
+			rectB.anchoredPosition = placeholderB.transform.localPosition;
+			DestroyImmediate(placeholderB);
         }).Append(
             m_group.DOFade(1f, 0.3f)
         ).SetEase(Ease.Linear);
@@ -377,10 +374,10 @@ public class DialogCreateNewElementHD : MonoBehaviour, IDialogController, IHardB
     /// </summary>
     public static void WorldToAnchorPosition(GameObject element, Vector3 destination)
     {
-        RectTransform result = element.GetComponent<RectTransform>();
+        RectTransform rectTransform = element.GetComponent<RectTransform>();
         Vector3 position = Camera.main.WorldToViewportPoint(destination);
-        result.anchorMin = position;
-        result.anchorMax = position;
+        rectTransform.anchorMin = position;
+        rectTransform.anchorMax = position;
     }
 
     public void onHardBtnBack()
