@@ -21,14 +21,14 @@ public class ElementCombination
     }
 
     public bool HasNewElement() {
-        bool result = false;
+        bool hasNewElement = false;
         foreach(Element element in this.result) {
             if (!element.IsOpen()) {
-                result = true;
+                hasNewElement = true;
                 break;
             }
         }
-        return result;
+        return hasNewElement;
     }
 
     public string GetSfxName() {
