@@ -18,7 +18,7 @@ public class ElementController : MonoBehaviour
     /// Drag starts only once the pointer has moved more than this many world units from the touch
     /// point; smaller moves count as a tap.
     /// </summary>
-    private const float DRAGING_SNAP = 8;
+    private const float DRAGGING_SNAP = 8;
     private const float initialScale = 0.8f;
     private Element element;
 
@@ -132,8 +132,8 @@ public class ElementController : MonoBehaviour
     /// </summary>
     void Update()
     {
-        float f = initialScale * RelativeScale;
-        transform.localScale = new Vector2(f, f);
+        float scale = initialScale * RelativeScale;
+        transform.localScale = new Vector2(scale, scale);
 
         if (isTouchStarted && !GameData.Instance.ActiveGame.isDisableSelectedElement)
         {
@@ -144,7 +144,7 @@ public class ElementController : MonoBehaviour
 
             if (!wasDragged)
             {
-                if (offset.magnitude > DRAGING_SNAP)
+                if (offset.magnitude > DRAGGING_SNAP)
                 {
                     wasDragged = true;
                     // Selecting and raising to the front happen once, on the frame the drag
@@ -359,7 +359,7 @@ public class ElementController : MonoBehaviour
         Sprite sprite;
 
         GameObject image = transform.FindChild("Image").gameObject;
-        SpriteRenderer imageRenderrer = image.GetComponent<SpriteRenderer>();
+        SpriteRenderer imageRenderer = image.GetComponent<SpriteRenderer>();
         
 
         UnityEngine.UI.Text textComponent = transform.Find("Back/Canvas/Text").GetComponent<UnityEngine.UI.Text>();
@@ -371,9 +371,9 @@ public class ElementController : MonoBehaviour
             // Fits the sprite in a 30x24 box keeping aspect; e.g. a 60x12 sprite gives min(0.5, 2)
             // = 0.5.
             Vector2 spriteSize = new Vector2(30, 24);
-            float scaleX = spriteSize.y / sprite.bounds.size.y;
-            float scaleY = spriteSize.x / sprite.bounds.size.x;
-            float scale = Mathf.Min(scaleY, scaleX);
+            float scaleY = spriteSize.y / sprite.bounds.size.y;
+            float scaleX = spriteSize.x / sprite.bounds.size.x;
+            float scale = Mathf.Min(scaleX, scaleY);
             textComponent.text = element.Caption;
             updateBorder();
             image.transform.localScale = new Vector2(scale, scale);
@@ -389,7 +389,7 @@ public class ElementController : MonoBehaviour
             elementBorderController.ChangeBorder(ElementBorderType.Empty);
         }
 
-        imageRenderrer.sprite = sprite;
+        imageRenderer.sprite = sprite;
     }
 
 	public void BringToFront()
