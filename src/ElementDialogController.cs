@@ -86,7 +86,7 @@ public class ElementDialogController : MonoBehaviour, IDialogController, IHardBt
         if (IsOpened)
             return null;
 
-        var lm = LanguageManager.Instance;
+        var languageManager = LanguageManager.Instance;
 
         var dialog = (GameObject)Instantiate(HashPrefab.Instance.get("Prefabs/Element Dialog"), Vector3.zero, Quaternion.identity);
         dialog.transform.SetParent(SceneController.Instance.Canvas.transform, false);
@@ -96,7 +96,7 @@ public class ElementDialogController : MonoBehaviour, IDialogController, IHardBt
         controller.SetImage(sprite);
         controller.SetDescription(element.Description);
         // The share label takes the language that is current when the dialog opens.
-        controller.SetTextBtnShare(lm.GetTextValue("screen.game.button.share"));
+        controller.SetTextBtnShare(languageManager.GetTextValue("screen.game.button.share"));
         controller.element = element;
         controller.Show();
 
