@@ -27,9 +27,8 @@ public class ElementFullInfo : MonoBehaviour
     /// </summary>
     private void UpdateGroup(Element element)
     {
-        Transform elementImage = transform.FindChild("PanelElements/ElementImage/IconsGroup");
-        GroupElements group = element.Group;
-        FactoryEntity.GetSmallGroupInfo(group, elementImage);
+        Transform iconsGroup = transform.FindChild("PanelElements/ElementImage/IconsGroup");
+        FactoryEntity.GetSmallGroupInfo(element.Group, iconsGroup);
     }
 
     private void UpdateTexts(Element element)
@@ -46,8 +45,7 @@ public class ElementFullInfo : MonoBehaviour
 
     private void UpdateImage(Element element)
     {
-        string pictureName = element.PictureName;
-        Sprite sprite = ImagesController.Instance.GetSpriteByName(pictureName);
+        Sprite sprite = ImagesController.Instance.GetSpriteByName(element.PictureName);
         Transform picture = transform.FindChild("PanelElements/ElementImage/Picture");
         Image image = picture.GetComponent<Image>();
         image.sprite = sprite;
