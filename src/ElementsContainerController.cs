@@ -103,7 +103,7 @@ public class ElementsContainerController : MonoBehaviour {
 		bool borderNoDuplicates = GameData.Instance.BordersIsEnabled("dthd.border.duplicatenew");
         
         // Open elements fill the first slots in group order; the remaining slots get placeholders.
-        var openedElements = groupElements.Elements.FindAll(oFind=>oFind.IsOpen());
+        var openedElements = groupElements.Elements.FindAll(element=>element.IsOpen());
         
         float bonusParentOffset = 0;
         for (int elementIndex = 0;
@@ -139,10 +139,10 @@ public class ElementsContainerController : MonoBehaviour {
                     if (OnEndDragging != null)
                         OnEndDragging(dragged, dropTarget);
                 };
-                elementController.OnStartDragging += elementController1 =>
+                elementController.OnStartDragging += dragged =>
                 {
                     if (OnStartDragging != null)
-                        OnStartDragging(elementController1);
+                        OnStartDragging(dragged);
                 };
             }
             else
@@ -163,16 +163,16 @@ public class ElementsContainerController : MonoBehaviour {
     {
         groupElements = group;
         Side = side;
-        List<string> load_bundles = new List<string>();
+        List<string> pictureNames = new List<string>();
 
         foreach (Element element in group.Elements)
         {
             if(!element.IsOpen())
                 continue;
-            load_bundles.Add(element.PictureName);
+            pictureNames.Add(element.PictureName);
         }
         
-        ImagesController.Instance.LoadSyncImagesFromBundle(load_bundles);
+        ImagesController.Instance.LoadSyncImagesFromBundle(pictureNames);
         generateElementObjects();
     }
 
