@@ -38,10 +38,10 @@ public class GameHeadlineController : MonoBehaviour {
     /// </summary>
     public void UpdateCounters(Nation nation)
     {
-        Text text = ElementCountGameObject.GetComponent<Text>();
-        text.text = nation.GetElementsCount(true) + "/" + nation.GetElementsCount();
+        Text elementCountText = ElementCountGameObject.GetComponent<Text>();
+        elementCountText.text = nation.GetElementsCount(true) + "/" + nation.GetElementsCount();
 
-        Text text2 = GroupCountGameObject.GetComponent<Text>();
-        text2.text = nation.GetGroupsCount(true) + "/" + nation.GetGroupsCount();
+        Text groupCountText = GroupCountGameObject.GetComponent<Text>();
+        groupCountText.text = nation.GetGroupsCount(true) + "/" + nation.GetGroupsCount();
     }
 }
