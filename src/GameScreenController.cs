@@ -63,11 +63,11 @@ public class GameScreenController : MonoBehaviour,IScreenController {
 
 	private void showElementInfoDialog(Element element){
 		if (element != null) {
-			ElementDialogController dialogC = ElementDialogController.Show (element);
+			ElementDialogController dialog = ElementDialogController.Show (element);
 			// Dialog creation can return null; listeners are only told about a dialog that
 			// actually opened.
-			if (dialogC != null && this.OpenElementDialog != null) {
-				this.OpenElementDialog (dialogC);
+			if (dialog != null && this.OpenElementDialog != null) {
+				this.OpenElementDialog (dialog);
 			}
 			
 		}
