@@ -21,13 +21,13 @@ public class ElementsBlocker : MonoBehaviour {
     private GameObject activeBlocker;
 
     /* Show blocker in canvas of active screen */
-    public GameObject ShowBlocker(int num) {
+    public GameObject ShowBlocker(int blockerNumber) {
         /* Remove old Blockers */
         if (activeBlocker != null)
             Destroy(activeBlocker);
         // A number outside 1 to 9 gives a null prefab and Instantiate throws.
         activeBlocker = (GameObject) Instantiate(
-            getInstanceBlockers(num),
+            getInstanceBlockers(blockerNumber),
             Vector2.zero,
             Quaternion.identity
         );
@@ -65,48 +65,48 @@ public class ElementsBlocker : MonoBehaviour {
     /// <summary>
     /// Loads each prefab on first use and caches it; returns null for any number outside 1 to 9.
     /// </summary>
-    private GameObject getInstanceBlockers(int num) {
-        if (num == 1) {
+    private GameObject getInstanceBlockers(int blockerNumber) {
+        if (blockerNumber == 1) {
             if (_blocker1Prefab == null)
                 _blocker1Prefab = Resources.Load("Prefabs/Blockers/Blocker1") as GameObject;
             return _blocker1Prefab;
         }
-        if (num == 2) {
+        if (blockerNumber == 2) {
             if (_blocker2Prefab == null)
                 _blocker2Prefab = Resources.Load("Prefabs/Blockers/Blocker2") as GameObject;
             return _blocker2Prefab;
         }
-        if (num == 3) {
+        if (blockerNumber == 3) {
             if (_blocker3Prefab == null)
                 _blocker3Prefab = Resources.Load("Prefabs/Blockers/Blocker3") as GameObject;
             return _blocker3Prefab;
         }
-        if (num == 4) {
+        if (blockerNumber == 4) {
             if (_blocker4Prefab == null)
                 _blocker4Prefab = Resources.Load("Prefabs/Blockers/Blocker4") as GameObject;
             return _blocker4Prefab;
         }
-        if (num == 5) {
+        if (blockerNumber == 5) {
             if (_blocker5Prefab == null)
                 _blocker5Prefab = Resources.Load("Prefabs/Blockers/Blocker5") as GameObject;
             return _blocker5Prefab;
         }
-        if (num == 6) {
+        if (blockerNumber == 6) {
             if (_blocker6Prefab == null)
                 _blocker6Prefab = Resources.Load("Prefabs/Blockers/Blocker6") as GameObject;
             return _blocker6Prefab;
         }
-        if (num == 7) {
+        if (blockerNumber == 7) {
             if (_blocker7Prefab == null)
                 _blocker7Prefab = Resources.Load("Prefabs/Blockers/Blocker7") as GameObject;
             return _blocker7Prefab;
         }
-        if (num == 8) {
+        if (blockerNumber == 8) {
             if (_blocker8Prefab == null)
                 _blocker8Prefab = Resources.Load("Prefabs/Blockers/Blocker8") as GameObject;
             return _blocker8Prefab;
         }
-        if (num == 9) {
+        if (blockerNumber == 9) {
             if (_blocker9Prefab == null)
                 _blocker9Prefab = Resources.Load("Prefabs/Blockers/Blocker9") as GameObject;
             return _blocker9Prefab;
