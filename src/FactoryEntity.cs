@@ -12,8 +12,8 @@ public class FactoryEntity
 {
     public static GameObject GetSmallGroupInfo(GroupElements group, Transform parent = null)
     {
-        var Prefab = Resources.Load("Prefabs/Dialog/FullHD/GroupSmallInfo");
-        GameObject go = MonoBehaviour.Instantiate(Prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        var prefab = Resources.Load("Prefabs/Dialog/FullHD/GroupSmallInfo");
+        GameObject go = MonoBehaviour.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
         GroupSmallInfo controller = go.GetComponent<GroupSmallInfo>();
         controller.SetData(group);
         if (parent != null)
@@ -25,8 +25,8 @@ public class FactoryEntity
 
     public static GameObject GetElementSmallInfo(Element element, Transform parent = null)
     {
-        var Prefab = Resources.Load("Prefabs/Dialog/FullHD/ElementSmallInfo");
-        GameObject go = MonoBehaviour.Instantiate(Prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        var prefab = Resources.Load("Prefabs/Dialog/FullHD/ElementSmallInfo");
+        GameObject go = MonoBehaviour.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
         ElementSmallInfo controller = go.GetComponent<ElementSmallInfo>();
         controller.SetData(element);
         if (parent != null)
@@ -38,8 +38,8 @@ public class FactoryEntity
 
     public static GameObject GetUnknownElement(Transform parent = null)
     {
-        var Prefab = Resources.Load("Prefabs/Dialog/FullHD/UnknownElement");
-        GameObject go = MonoBehaviour.Instantiate(Prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        var prefab = Resources.Load("Prefabs/Dialog/FullHD/UnknownElement");
+        GameObject go = MonoBehaviour.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
         if (parent != null)
         {
             go.transform.SetParent(parent, false);
@@ -49,8 +49,8 @@ public class FactoryEntity
 
     public static GameObject GetElementFullInfo(Element element, Transform parent = null)
     {
-        var Prefab = Resources.Load("Prefabs/Dialog/FullHD/ElementFullInfo");
-        GameObject go = MonoBehaviour.Instantiate(Prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        var prefab = Resources.Load("Prefabs/Dialog/FullHD/ElementFullInfo");
+        GameObject go = MonoBehaviour.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
         ElementFullInfo controller = go.GetComponent<ElementFullInfo>();
         controller.SetData(element);
         if (parent != null)
