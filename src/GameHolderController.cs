@@ -125,13 +125,13 @@ public class GameHolderController : MonoBehaviour
 
         
 		// The second path is picked with the first as a parameter.
-		Vector3[] points = WayPointsController.Instance.GetRandomPath();
-		Vector3[] points2 = WayPointsController.Instance.GetRandomPath(points);
+		Vector3[] leftPath = WayPointsController.Instance.GetRandomPath();
+		Vector3[] rightPath = WayPointsController.Instance.GetRandomPath(leftPath);
                                                   
         // The two items fly to mirrored end points; only the right item's flight opens the result
         // dialog.
-        leftElement.PlayCombination(points, new Vector2(-21.9f, 41.8f));
-        rightElement.PlayCombination(points2, new Vector2(21.9f, 41.8f), () =>
+        leftElement.PlayCombination(leftPath, new Vector2(-21.9f, 41.8f));
+        rightElement.PlayCombination(rightPath, new Vector2(21.9f, 41.8f), () =>
         {
             ResultStruct resultData = new ResultStruct();
 
@@ -161,14 +161,14 @@ public class GameHolderController : MonoBehaviour
             
         });
         
-        List<string> load_bundles = new List<string>();        
+        List<string> pictureNames = new List<string>();        
         
         foreach (Element e in elementCombination.result)
         {
-            load_bundles.Add(e.PictureName);
+            pictureNames.Add(e.PictureName);
             
             if(!e.Group.isOpened())
-                load_bundles.Add(e.Group.PictureName);
+                pictureNames.Add(e.Group.PictureName);
             
             // Newly found results are marked new, opened and saved one at a time, so already open
             // results are left untouched.
@@ -184,7 +184,7 @@ public class GameHolderController : MonoBehaviour
 
         GameHistory.Instance.addHistoryCombination(elementCombination);
         
-        ImagesController.Instance.LoadSyncImagesFromBundle(load_bundles);
+        ImagesController.Instance.LoadSyncImagesFromBundle(pictureNames);
 
         // Set after the flights are started; the dialog close handler resets it.
         AnimationInProgress = true;
@@ -263,15 +263,15 @@ public class GameHolderController : MonoBehaviour
     /// </summary>
     void restoreActiveElement()
     {
-        ActiveGame g = GameData.Instance.ActiveGame;
+        ActiveGame activeGame = GameData.Instance.ActiveGame;
 
         RegionSide side = RegionSide.Left;
-        Element element = g.GetActiveElement(side);
+        Element element = activeGame.GetActiveElement(side);
 
         if (element == null)
         {
             side = RegionSide.Right;
-            element = g.GetActiveElement(side);
+            element = activeGame.GetActiveElement(side);
         }
         
         if (element == null)
