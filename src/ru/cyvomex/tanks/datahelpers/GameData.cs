@@ -98,7 +98,6 @@ namespace ru.cyvomex.tanks.datahelpers {
                 JSONObject jsonNation = node.GetField("nation");
                 Nation Nation;
                 if (jsonNation == null || jsonNation.IsNull) {
-                    Nation = null;
                     Debug.LogError ("Not found nation for group id=" + Id);
                     continue;
                 } else {
@@ -119,7 +118,6 @@ namespace ru.cyvomex.tanks.datahelpers {
                 JSONObject jsonGroup = node.GetField("group");
                 GroupElements Group;
                 if (jsonGroup == null || jsonGroup.IsNull) {
-                    Group = null;
                     Debug.LogError ("Not found group for element id=" + Id);
                     continue;
                 } else {
